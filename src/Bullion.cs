@@ -139,6 +139,45 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
       }
 
       /// <summary>
+      /// To get the Details Data of the investor's bullion holdings.
+      /// </summary>
+      public DataSet GetDetailsData(ProcessParameters parameters)
+      {
+         IDbDataParameter[] sqlParameters = null;
+         string procedureName = string.Empty;
+
+         try
+         {
+            if (parameters.Item("CallFrom") == null)
+            {
+               sqlParameters = new IDbDataParameter[2];
+               sqlParameters[0] = this.dataLibrary.CreateParameter("@GrouID", DbType.Int32, parameters.Item("GroupID").Value);
+               sqlParameters[1] = this.dataLibrary.CreateParameter("@MembID", DbType.Int32, parameters.Item("MembID").Value);
+            }
+            else
+            {
+               sqlParameters = new IDbDataParameter[4];
+               sqlParameters[0] = this.dataLibrary.CreateParameter("@GrouID", DbType.Int32, parameters.Item("GroupID").Value);
+               sqlParameters[1] = this.dataLibrary.CreateParameter("@MembID", DbType.Int32, parameters.Item("MembID").Value);
+               sqlParameters[2] = this.dataLibrary.CreateParameter("@callFrom", DbType.String, parameters.Item("CallFrom").Value);
+               sqlParameters[3] = this.dataLibrary.CreateParameter("@LookupType", DbType.Int32, parameters.Item("LookupType").Value);
+            }
+
+            procedureName = DBSettings.CommonDBName(this.dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spBullionDataGet";
+
+            return this.dataLibrary.ExecuteDataset(CommandType.StoredProcedure, procedureName, sqlParameters);
+         }
+         catch (SqlException sqlException)
+         {
+            throw sqlException;
+         }
+         catch
+         {
+            throw;
+         }
+      }
+
+      /// <summary>
       /// To Delete the MasterDetail Using the Primary Key.
       /// </summary>
       public bool DeleteMasterDetail(object primaryKey)
