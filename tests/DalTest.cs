@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Bralerio.Shared.DataAccess;
+using Bralerio.Shared.Report;
+using SqlServerStandIn;
+
+namespace Backend.Tests
+{
+    /// <summary>A DataLib over a fresh stand-in database, and helpers to seed and read it.</summary>
+    public abstract class DalTest
+    {
+        protected readonly StandInDatabase Database = new StandInDatabase();
+        protected readonly DataLib DataLib;
+
+        protected DalTest()
+        {
+            DataLib = new DataLib(new StandInFactory(Database), "Server=stand-in", "WMData");
+        }
+
+        /// <summary>A table of the given comma-separated columns, typed by the first row, filled row by row.</summary>
+        protected static DataTable Table(string columns, params object[] values)
+        {
+            string[] names = columns.Split(',');
+            DataTable table = new DataTable();
+            for (int i = 0; i < names.Length; i++)
+            {
+                object first = values.Length > i ? values[i] : null;
+                table.Columns.Add(names[i].Trim(), first == null || first == DBNull.Value ? typeof(string) : first.GetType());
+            }
+            for (int i = 0; i < values.Length; i += names.Length)
+            {
+                table.Rows.Add(values.Skip(i).Take(names.Length).ToArray());
+            }
+            return table;
+        }
+
+        protected static ProcessParameters Parameters(params object[] namesAndValues)
+        {
+            ProcessParameters parameters = new ProcessParameters();
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                parameters.Add(new ProcessParameter((string)namesAndValues[i], namesAndValues[i + 1]));
+            }
+            return parameters;
+        }
+
+        /// <summary>The commands sent to the named object, oldest first.</summary>
+        protected List<RecordedCommand> Sent(string name)
+        {
+            return Database.Commands.Where(command => command.Name == name).ToList();
+        }
+
+        /// <summary>The value the last command to the named object sent under the parameter name.</summary>
+        protected object SentValue(string name, string parameter)
+        {
+            return Sent(name).Last().Parameters.Single(p => p.Key == parameter).Value;
+        }
+    }
+}
