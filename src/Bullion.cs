@@ -329,7 +329,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             if (isInsert)
             {
-               if (isInsert && masterRow["BullionID"] == DBNull.Value)
                {
                   masterRow["BullionID"] = Convert.ToInt32(parameters[11].Value);
                }
@@ -351,6 +350,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                {
                   updatedPath = CopyTempFiles(Convert.ToString(document["TempDocuPath"]), membID, bullionIDString, false);
 
+                  isInsert = false;
                   if (document["DocuID"] == DBNull.Value || Convert.ToInt32(document["DocuID"]) == 0)
                   {
                      isInsert = true;
