@@ -306,7 +306,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 UpdatePPFTran(masterRow);
                 if (isNew)
                 {
-                    if (isNew && Convert.ToInt32(masterRow["PPFTranID"]) == 0)
                     {
                         masterRow["PPFTranID"] = Convert.ToInt32(commandParameters[11].Value);
                     }
@@ -326,11 +325,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     if (Convert.ToInt16(detailRow["RowStatus"]) != 3)
                     {
                         TempDocuPath = CopyTempFiles(Convert.ToString(detailRow["TempDocuPath"]), membID, PPFFolder, false);
+                        isNew = false;
                         if (detailRow["DocuID"] == DBNull.Value || Convert.ToInt32(detailRow["DocuID"]) == 0)
                         {
-                            // isNew is never reset inside the loop. Once one row is new, every
-                            // following row also gets a mapping insert, and a new transaction maps
-                            // every saved document.
                             isNew = true;
                         }
                         storedProc = DBSettings.CommonDBName(dataLib.DBInUse) + "." + DBSettings.DBObjectOwner + ".spPPFTranDocuMastSave";

@@ -46,18 +46,20 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         }
 
         /// <summary>
-        /// Builds parameters but runs no query, so this always returns null.
+        /// The detail transactions of one member's account.
         /// </summary>
         internal DataTable GetPPFDetailTrans(Shared.DBParameters parameters)
         {
             IDbDataParameter[] commandParameters = null;
+            string storedProc = "";
             DataTable dtppfDetailTrans = null;
             try
             {
                 commandParameters = new IDbDataParameter[2];
                 commandParameters[0] = dataLibrary.CreateParameter("@Membid", DbType.Int32, parameters.Item("membid").Value);
                 commandParameters[1] = dataLibrary.CreateParameter("@ScripID", DbType.Int32, parameters.Item("ScriptID").Value);
-
+                storedProc = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spPPFTranReportView";
+                dtppfDetailTrans = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, storedProc, commandParameters).Tables[0];
                 return dtppfDetailTrans;
             }
             catch (System.Data.SqlClient.SqlException sqlExp)

@@ -38,7 +38,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         }
 
         /// <summary>
-        /// The inner method runs no query and always returns null.
+        /// The detail transactions of one member's account.
         /// </summary>
         public DataTable GetPPFDetailTrans(Shared.DBParameters parameters)
         {

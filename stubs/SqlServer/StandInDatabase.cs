@@ -9,6 +9,7 @@ namespace SqlServerStandIn
     using System.Globalization;
     using System.Linq;
     using System.Text;
+    using System.Text.RegularExpressions;
 
     /// <summary>One command as the database received it.</summary>
     public class RecordedCommand
@@ -111,6 +112,8 @@ namespace SqlServerStandIn
                 }
                 if (text != null)
                 {
+                    // SQL Server allows space after the dots of a name, as in "db.dbo. spName".
+                    text = Regex.Replace(text, @"\.\s+", ".");
                     int end = text.IndexOfAny(new[] { ' ', '\'', ',', '\t', '\r', '\n' });
                     record.Name = LastPart(end < 0 ? text : text.Substring(0, end));
                     if (end >= 0)
