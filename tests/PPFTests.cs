@@ -44,7 +44,7 @@ namespace Backend.Tests
             Assert.True(accounts.ValidateMasterDetail(status));
             status["AccoID"] = 13;
             Assert.False(accounts.ValidateMasterDetail(status));
-            // the duplicate check answers through its status output: 0 (no duplicate) keeps it valid
+            // the duplicate check answers through its status output; 1 (the stand-in's first number) marks a duplicate
             status["AccountStatus"] = "1";
             Assert.False(accounts.ValidateMasterDetail(status));
 
