@@ -395,7 +395,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 StockTrasactionData = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, procName, dbParameters).Tables[0];
                 StockTrasactionData.TableName = "StockLedger";
                 
-                tempMembID.Table = new DataTable();
+                tempMembID.Table = new DataTable("tempCustomer");
                 tempMembID.Table.Columns.Add("LookUpID", typeof(Int32));
                 drow = tempMembID.Table.NewRow();
                 // In group-wise mode the valuation is run for the group, otherwise for the member,

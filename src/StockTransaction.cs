@@ -126,7 +126,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 UpdateSTTTran(masterRow);
                 if (lblnIsNew)
                 {
-                    if (lblnIsNew && !(masterRow["TranID"] == DBNull.Value))
                         masterRow["TranID"] = Convert.ToInt32(sqlParams2[17].Value);
                 }
                 return true;
@@ -306,7 +305,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     loView = loTempTable.DefaultView;
                     loView.Sort = "TranDate ASC,TranID ASC";
-                    loTempTable = loView.Table;
+                    loTempTable = loView.ToTable();
                     DateTime lldtTransDate = Convert.ToDateTime(loTempTable.Rows[0]["TranDate"].ToString());
                     if (Convert.ToDateTime(masterRow["TranDate"].ToString()) < lldtTransDate)
                     {
@@ -506,7 +505,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 UpdateSTTTran(masterRow);
                 if (lblnIsNew)
                 {
-                    if (lblnIsNew && masterRow["TranID"] == DBNull.Value)
                         masterRow["TranID"] = Convert.ToInt32(sqlParams2[17].Value);
                 }
                 if (detailData.Tables.Count > 0)

@@ -6,6 +6,7 @@ namespace SqlServerStandIn
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Data.Common;
     using System.Globalization;
     using System.Linq;
     using System.Text;
@@ -63,7 +64,7 @@ namespace SqlServerStandIn
                 DataTable copy = table.Clone();
                 foreach (DataRow row in table.Rows)
                 {
-                    if (command.Parameters.Cast<StandInParameter>().All(parameter => Matches(row, parameter)))
+                    if (command.Parameters.Cast<DbParameter>().All(parameter => Matches(row, parameter)))
                     {
                         copy.ImportRow(row);
                     }
@@ -76,7 +77,7 @@ namespace SqlServerStandIn
         internal int Execute(StandInCommand command)
         {
             Record(command);
-            foreach (StandInParameter parameter in command.Parameters)
+            foreach (DbParameter parameter in command.Parameters)
             {
                 if ((parameter.Direction == ParameterDirection.Output || parameter.Direction == ParameterDirection.InputOutput) && IsNullOrZero(parameter.Value))
                 {
@@ -89,7 +90,7 @@ namespace SqlServerStandIn
         private RecordedCommand Record(StandInCommand command)
         {
             RecordedCommand record = new RecordedCommand { Text = command.CommandText, CommandType = command.CommandType };
-            foreach (StandInParameter parameter in command.Parameters)
+            foreach (DbParameter parameter in command.Parameters)
             {
                 record.Parameters.Add(new KeyValuePair<string, object>(parameter.ParameterName, parameter.Value));
             }
@@ -175,7 +176,7 @@ namespace SqlServerStandIn
             return arguments;
         }
 
-        private static bool Matches(DataRow row, StandInParameter parameter)
+        private static bool Matches(DataRow row, DbParameter parameter)
         {
             string column = parameter.ParameterName.TrimStart('@');
             object value = parameter.Value;
