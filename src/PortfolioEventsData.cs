@@ -521,8 +521,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             DataColumn dc = null;
             DataTable fdTable = new DataTable();
 
-            DataTable eventtable = new DataTable();
-            DataTable cashflowtable = new DataTable();
 
             try
             {
@@ -552,15 +550,15 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 connection = dataLibrary.GetConnection();
 
                 CreateTemporaryTables(dbName, tempDataView);
-                eventtable = dataLibrary.GetDataTable(dbName + "." + DBSettings.DBObjectOwner + ".sp_EventListData '" + fromDate + "','" + toDate + "'," + filterBy.ToString() + "," + CallFrm.ToString());
-                cashflowtable = dataLibrary.GetDataTable(dbName + "." + DBSettings.DBObjectOwner + ".sp_CashFlowEventListData '" + fromDate + "','" + toDate + "'," + filterBy.ToString() + "," + CallFrm.ToString());
+                portFolioEventTable = dataLibrary.GetDataTable(dbName + "." + DBSettings.DBObjectOwner + ".sp_EventListData '" + fromDate + "','" + toDate + "'," + filterBy.ToString() + "," + CallFrm.ToString());
+                portFolioCashFlowEventTable = dataLibrary.GetDataTable(dbName + "." + DBSettings.DBObjectOwner + ".sp_CashFlowEventListData '" + fromDate + "','" + toDate + "'," + filterBy.ToString() + "," + CallFrm.ToString());
 
-                eventtable.TableName = "PortFolioEventTable";
+                portFolioEventTable.TableName = "PortFolioEventTable";
 
-                cashflowtable.TableName = "CashFlowEventTable";
+                portFolioCashFlowEventTable.TableName = "CashFlowEventTable";
 
-                cashflowtable.Columns.Remove("InvestmentType");
-                cashflowtable.Columns["InvType"].ColumnName = "InvestmentType";
+                portFolioCashFlowEventTable.Columns.Remove("InvestmentType");
+                portFolioCashFlowEventTable.Columns["InvType"].ColumnName = "InvestmentType";
 
                 // IsAmount defaults to "0" so rows that never set it still carry a value. SWP and
                 // STP rows overwrite it with WithdrawalBasis.
@@ -568,14 +566,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 dc.DataType = typeof(string);
                 dc.ColumnName = "IsAmount";
                 dc.DefaultValue = "0";
-                eventtable.Columns.Add(dc);
+                portFolioEventTable.Columns.Add(dc);
                
                 //Merging data from other assets
                 if (processParameters.Item("GrouID") != null)
                 {
                     fdTable = GetFDInterestData(dbName, processParameters);
-                    cashflowtable.Merge(fdTable, true, MissingSchemaAction.Ignore);
-                    cashflowtable.AcceptChanges();
+                    portFolioCashFlowEventTable.Merge(fdTable, true, MissingSchemaAction.Ignore);
+                    portFolioCashFlowEventTable.AcceptChanges();
                     //merging FD interest payble events
                     GetInterstPaybale(dbName, processParameters);
                 }
@@ -586,8 +584,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 ErrorLogging("GetBankRDScheMastInvestmentEventData before :");
                 GetBankRDScheMastInvestmentEventData(dbName, processParameters);
                 ErrorLogging("GetMFSIPData before :");
-                // GetMFSIPData replaces portFolioEventTable with a fresh clone of the SIP result
-                // schema. The SWP and STP rows that follow are written into that new table.
+                // GetMFSIPData adds the SIP result's columns to portFolioEventTable. The SIP, SWP and
+                // STP rows are appended to it.
                 GetMFSIPData(dbName, processParameters);
                 ErrorLogging("GetMFSWPData before :");
                 GetMFSWPData(dbName, processParameters);
@@ -602,8 +600,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     DataTable dt1 = dataLibrary.GetDataTable(dbName + "." + DBSettings.DBObjectOwner + ".sp_CashFlowEventListData_otherinvest '" + fromDate + "','" + toDate + "'," + filterBy.ToString() + "," + CallFrm.ToString());
                     foreach (DataRow drRow1 in dt1.Rows)
                     {
-                        DataRow drRow = cashflowtable.NewRow();
-                        drRow["RecoID"] = cashflowtable.Rows.Count + 1;
+                        DataRow drRow = portFolioCashFlowEventTable.NewRow();
+                        drRow["RecoID"] = portFolioCashFlowEventTable.Rows.Count + 1;
                         drRow["MembID"] = drRow1["MembID"];
                         drRow["GrouID"] = drRow1["GrouID"];
                         drRow["GrouName"] = drRow1["GrouName"];
@@ -627,7 +625,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         drRow["Remarks"] = drRow1["Remarks"] + "   Invested on: " + Convert.ToDateTime(drRow1["opendate"]).ToShortDateString(); ;
                         drRow["Amount"] = drRow1["Amount"];
 
-                        cashflowtable.Rows.Add(drRow);
+                        portFolioCashFlowEventTable.Rows.Add(drRow);
                     }
                     GetBankRDScheMastCashFlowEventData(dbName, processParameters);
                 }
@@ -636,9 +634,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 ErrorLogging("GetMFFMPData before :");
                 GetMFFMPData(dbName, processParameters);
 
-                // The first returned table comes from eventtable, the second from cashflowtable.
+                // The first returned table comes from portFolioEventTable, the second from
+                // portFolioCashFlowEventTable.
                 // Both use the same date filter and sort.
-                finalDataView = eventtable.DefaultView;
+                finalDataView = portFolioEventTable.DefaultView;
                 finalDataView.RowFilter = " DueDate >= '" + Convert.ToDateTime(fromDate).ToString() + "' AND DueDate <= '" + Convert.ToDateTime(toDate).ToString() + "'";
 
                 if (filterBy == 1)
@@ -651,7 +650,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 }
                 returnDataSet.Tables.Add(finalDataView.ToTable());
 
-                finalDataView = cashflowtable.DefaultView;
+                finalDataView = portFolioCashFlowEventTable.DefaultView;
                 finalDataView.RowFilter = " DueDate >= '" + Convert.ToDateTime(fromDate).ToString() + "' AND DueDate <= '" + Convert.ToDateTime(toDate).ToString() + "'";
 
                 if (filterBy == 1)
@@ -1963,7 +1962,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
 
         /// <summary>
-        /// Rebuilds portFolioEventTable from the SIP schema and adds one row per listed due date
+        /// Adds the SIP schema's columns to portFolioEventTable and one row per listed due date
         /// within the period. It expects table 0 to hold SIP details and table 1 their due dates
         /// keyed by SIPID.
         /// </summary>
@@ -1993,7 +1992,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                         ErrorLogging("GetMFSIPData TempSIPData: " + Convert.ToString(sipDueDT.Rows.Count));
                         ErrorLogging("GetMFSIPData dtSIPDueList: " + Convert.ToString(sipDueListDT.Rows.Count));
-                        portFolioEventTable = sipDueDT.Clone();
+                        portFolioEventTable.Merge(sipDueDT.Clone(), false, MissingSchemaAction.Add);
                         if (sipDueDT.Rows.Count > 0)
                         {
                             foreach (DataRow tablerow in sipDueDT.Rows)
