@@ -29,5 +29,22 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Installment ", "Installment ", "Interest", "Installment ", "Maturity" }, table.Rows.Cast<DataRow>().Select(r => (string)r["Event"]));
             Assert.Equal(new DateTime(2025, 1, 5), table.Rows[0]["DueDate"]);
         }
+    
+
+        [Fact]
+        public void OutstandingEventsIncludeOutstandingPremiums()
+        {
+            Database.Seed("sp_EventListData", Table(EventColumns,
+                1, 12, "A", 1, "Group", 3, new DateTime(2025, 2, 10), "FD", "Asha", "FD-9", "Interest", "FD-Interest", 500.0, "", "", "", "", "", "", "", ""));
+            Database.Seed("spLIPremiumOutstandingGet", Table("MembID,MembInde,GrouName,GrouID,DueDate,InsuShorName,MembName,PoliNumb,Premium,Product,OtherInfo,PayURL,Payment,TaxaPrem",
+                12, "A", "Group", 1, new DateTime(2025, 1, 20, 15, 0, 0), "LIC", "Asha", "P-1", 2400.0, "Endowment", "", "", "Cheque", 2000.0));
+            DataTable events = new OutstandingEventMaster(DataLib).ProcessReportData(Parameters("PeriodFrom", new DateTime(2025, 1, 1), "PeriodTo", new DateTime(2025, 3, 31),
+                "FilterBy", 1, "TempCustomers", Table("LookUpID", 12).DefaultView)).Tables[0];
+            Assert.Equal(new[] { "Premium Outstanding", "Interest" }, events.Rows.Cast<DataRow>().Select(r => (string)r["Event"]));
+            DataRow premium = events.Rows[0];
+            Assert.Equal("LIC-Premium Outstanding", premium["EventType"]);
+            Assert.Equal(new DateTime(2025, 1, 20), premium["DueDate"]);
+            Assert.Equal(2000.0, premium["BasicPrem"]);
+        }
     }
 }
