@@ -2746,12 +2746,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
 
         /// <summary>
-        /// Rebuilds portFolioCashFlowEventTable from scratch with interest-payable and maturity
-        /// rows from spGetInterestPayable.
+        /// Appends interest-payable and maturity rows from spGetInterestPayable to
+        /// portFolioCashFlowEventTable.
         /// </summary>
         internal DataTable GetInterstPaybale(string dbName, ProcessParameters processParameters)
         {
-            portFolioCashFlowEventTable = new DataTable();
             int filterBy = Convert.ToInt32(processParameters.Item("FilterBy").Value);
             int grouid = Convert.ToInt32(processParameters.Item("GrouID").Value);
             int membid = Convert.ToInt32(processParameters.Item("MembID").Value);
