@@ -10,16 +10,6 @@ namespace Backend.Tests
 {
     public class CommonJobTests : DalTest
     {
-        private static DBParameters Keys(params object[] namesAndValues)
-        {
-            DBParameters parameters = new DBParameters();
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-            {
-                parameters.Add(new DBParameter((string)namesAndValues[i], namesAndValues[i + 1]));
-            }
-            return parameters;
-        }
-
         [Fact]
         public void WMLookUpMasterServesListsWithAndWithoutParameters()
         {

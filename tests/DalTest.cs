@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Bralerio.Shared;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.Report;
 using SqlServerStandIn;
@@ -34,6 +35,16 @@ namespace Backend.Tests
                 table.Rows.Add(values.Skip(i).Take(names.Length).ToArray());
             }
             return table;
+        }
+
+        protected static DBParameters Keys(params object[] namesAndValues)
+        {
+            DBParameters parameters = new DBParameters();
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+            {
+                parameters.Add(new DBParameter((string)namesAndValues[i], namesAndValues[i + 1]));
+            }
+            return parameters;
         }
 
         protected static ProcessParameters Parameters(params object[] namesAndValues)

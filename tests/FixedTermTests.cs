@@ -9,16 +9,6 @@ namespace Backend.Tests
 {
     public class FixedTermTests : DalTest
     {
-        private static DBParameters Keys(params object[] namesAndValues)
-        {
-            DBParameters parameters = new DBParameters();
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-            {
-                parameters.Add(new DBParameter((string)namesAndValues[i], namesAndValues[i + 1]));
-            }
-            return parameters;
-        }
-
         private static DataTable Investments()
         {
             // an FD, and a monthly RD of 1000 from January, paid up to March

@@ -9,16 +9,6 @@ namespace Backend.Tests
 {
     public class PPFTests : DalTest
     {
-        private static DBParameters Keys(params object[] namesAndValues)
-        {
-            DBParameters parameters = new DBParameters();
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-            {
-                parameters.Add(new DBParameter((string)namesAndValues[i], namesAndValues[i + 1]));
-            }
-            return parameters;
-        }
-
         private static DataSet NoDocuments()
         {
             DataSet detail = new DataSet();
