@@ -11,13 +11,6 @@ namespace Backend.Tests
 {
     public class BullionTests : DalTest
     {
-        private static DBParameters Key(int id)
-        {
-            DBParameters key = new DBParameters();
-            key.Add(new DBParameter("BullionID", id));
-            return key;
-        }
-
         private static DataTable Documents(params object[] docuIdsAndStatus)
         {
             DataTable documents = Table("DocuID,RowStatus,TempDocuPath,DocuDate,RefeNumb,DocuDesc,Document,MainFolderID,ParentFolderID,FileID,ModiBy", 0, 0, "", DateTime.Today, "", "", "", "", "", "", 1);
@@ -39,8 +32,8 @@ namespace Backend.Tests
             Database.Seed("spBullionDataGet", Table("MembID,UnitGram", 12, 10.0), Table("MembID,DocuID", 12, 31));
             BullionMaster bullion = new BullionMaster(DataLib);
 
-            Assert.Equal("Silver", bullion.GetMasterRow(Key(6))["AsseClas"]);
-            Assert.Equal(32, bullion.GetDetailData(Key(6)).Tables["DocumentTable"].Rows.Cast<DataRow>().Single()["DocuID"]);
+            Assert.Equal("Silver", bullion.GetMasterRow(Keys("BullionID", 6))["AsseClas"]);
+            Assert.Equal(32, bullion.GetDetailData(Keys("BullionID", 6)).Tables["DocumentTable"].Rows.Cast<DataRow>().Single()["DocuID"]);
             DataTable portfolio = bullion.GetPortfolioData(Parameters("GroupID", 1, "MembID", 13));
             Assert.Equal("InvestorBullionData", portfolio.TableName);
             Assert.Equal(4.0, portfolio.Rows.Cast<DataRow>().Single()["UnitGram"]);
@@ -48,7 +41,7 @@ namespace Backend.Tests
             Assert.Equal(2, details.Tables.Count);
             Assert.Equal("Reports", SentValue("spBullionDataGet", "@callFrom"));
 
-            Assert.True(bullion.DeleteMasterDetail(Key(6)));
+            Assert.True(bullion.DeleteMasterDetail(Keys("BullionID", 6)));
             Assert.Equal(6, SentValue("spBullionDelete", "@bullionID"));
         }
 
@@ -89,8 +82,8 @@ namespace Backend.Tests
             Database.Seed("spBullionsGet", Table("BullionID,MembID", 5, 12));
             Database.Seed("spBullionsSalesGet", Table("BullionID,BullSaleID", 5, 50, 6, 60));
             BullionSaleMaster sales = new BullionSaleMaster(DataLib);
-            Assert.Equal(12, sales.GetMasterRow(Key(5))["MembID"]);
-            DataSet stored = sales.GetDetailData(Key(5));
+            Assert.Equal(12, sales.GetMasterRow(Keys("BullionID", 5))["MembID"]);
+            DataSet stored = sales.GetDetailData(Keys("BullionID", 5));
             Assert.Equal(new[] { "SalesTable", "SalesPaymentTable", "DocumentTable" }, stored.Tables.Cast<DataTable>().Select(t => t.TableName));
             Assert.Equal(50, stored.Tables["SalesTable"].Rows.Cast<DataRow>().Single()["BullSaleID"]);
 

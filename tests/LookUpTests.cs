@@ -22,9 +22,7 @@ namespace Backend.Tests
             Assert.Equal("Bond", types.Rows[1]["LookUpDescription"]);
 
             Database.Seed("spLookUpNLInsuWiseProdType", Table("Param0,LookUpDescription", "5", "Motor", "6", "Health"));
-            DBParameters insurer = new DBParameters();
-            insurer.Add(new DBParameter("InsurerID", 6));
-            DataTable products = lookUps.GetLookUp(CommonLookUpType.NLInsurerWisePolypType, insurer);
+            DataTable products = lookUps.GetLookUp(CommonLookUpType.NLInsurerWisePolypType, Keys("InsurerID", 6));
             Assert.Equal("Health", products.Rows.Cast<DataRow>().Single()["LookUpDescription"]);
             Assert.Equal(CommandType.Text, Sent("spLookUpNLInsuWiseProdType").Single().CommandType);
 
