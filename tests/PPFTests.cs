@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM;
 using Bralerio.Shared;
+using SqlServerStandIn;
 using Xunit;
 
 namespace Backend.Tests
@@ -120,6 +121,18 @@ namespace Backend.Tests
             Assert.Equal(1000.0, transactions.GetPPFDetailTrans(Keys("membid", 12, "ScriptID", 0)).Rows.Cast<DataRow>().Single()["Amount"]);
             Database.Seed("spPPFPassbookRPTView", Table("AccoNumb,Amount", "PPF-001", 1000.0));
             Assert.Equal("PPFPassBook", transactions.ProcessData(Keys("fromDate", DateTime.Today, "toDate", DateTime.Today, "tempCustomer", members)).TableName);
+        }
+
+        [Fact]
+        public void PPFPassbookRunsOnTheConnectionHoldingItsTempMembers()
+        {
+            new PPFPassbookReportMaster(DataLib).ProcessReportData(Parameters("fromDate", DateTime.Today, "toDate", DateTime.Today, "tempCustomer", Table("LookUpID", 12, 13).DefaultView));
+
+            int procedure = Sent("spREPPFPassbook").Single().Connection;
+            Assert.Equal(procedure, Database.Commands.Single(c => c.Text.StartsWith("CREATE TABLE #TempMember")).Connection);
+            RecordedCommand[] inserts = Database.Commands.Where(c => c.Text.StartsWith("INSERT INTO #TempMember")).ToArray();
+            Assert.Equal(new[] { "12", "13" }, inserts.Select(c => Convert.ToString(c.Parameters.Single().Value)));
+            Assert.All(inserts, c => Assert.Equal(procedure, c.Connection));
         }
 
         [Fact]

@@ -36,13 +36,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.MF
             {
                 throw;
             }
-            finally
-            {
-                if (conn != null)
-                {
-                    conn.Close();
-                }
-            }
         }
     }
 }

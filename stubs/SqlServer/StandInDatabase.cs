@@ -21,6 +21,9 @@ namespace SqlServerStandIn
 
         public CommandType CommandType { get; internal set; }
 
+        /// <summary>Number of the connection the command came over, in order of opening from 1.</summary>
+        public int Connection { get; internal set; }
+
         /// <summary>Name and value of each parameter, then each inline EXECUTE argument (no name).</summary>
         public List<KeyValuePair<string, object>> Parameters { get; } = new List<KeyValuePair<string, object>>();
     }
@@ -30,6 +33,7 @@ namespace SqlServerStandIn
         private static readonly string[] Statements = { "CREATE", "INSERT", "DELETE", "DROP", "UPDATE", "SELECT" };
         private readonly Dictionary<string, DataSet> objects = new Dictionary<string, DataSet>(StringComparer.OrdinalIgnoreCase);
         private int identity;
+        private int connections;
 
         /// <summary>Every command run so far, oldest first.</summary>
         public List<RecordedCommand> Commands { get; } = new List<RecordedCommand>();
@@ -46,6 +50,11 @@ namespace SqlServerStandIn
                 dataSet.Tables.Add(table.Copy());
             }
             objects[name] = dataSet;
+        }
+
+        internal int NextConnection()
+        {
+            return ++connections;
         }
 
         internal DataSet Read(StandInCommand command)
@@ -89,7 +98,7 @@ namespace SqlServerStandIn
 
         private RecordedCommand Record(StandInCommand command)
         {
-            RecordedCommand record = new RecordedCommand { Text = command.CommandText, CommandType = command.CommandType };
+            RecordedCommand record = new RecordedCommand { Text = command.CommandText, CommandType = command.CommandType, Connection = ((StandInConnection)command.Connection).Number };
             foreach (DbParameter parameter in command.Parameters)
             {
                 record.Parameters.Add(new KeyValuePair<string, object>(parameter.ParameterName, parameter.Value));

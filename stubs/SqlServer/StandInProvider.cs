@@ -53,6 +53,9 @@ namespace SqlServerStandIn
 
         internal StandInDatabase StandInDatabase { get; }
 
+        /// <summary>Given by the database when the connection is first opened.</summary>
+        public int Number { get; private set; }
+
         public override string ConnectionString { get; set; }
 
         public override string Database
@@ -81,6 +84,10 @@ namespace SqlServerStandIn
 
         public override void Open()
         {
+            if (Number == 0)
+            {
+                Number = StandInDatabase.NextConnection();
+            }
             state = ConnectionState.Open;
         }
 

@@ -8,8 +8,9 @@ namespace Bralerio.Shared.DataAccess
 
     /// <summary>
     /// ADO.NET helper of the data-access layer: runs commands over the provider factory and
-    /// connection string it is given. A call given a connection or transaction runs on it;
-    /// otherwise it opens its own connection and closes it again.
+    /// connection string it is given. A DataLib holds one connection for its life: a call given
+    /// no connection runs on it and leaves it open, so a procedure sees the #temp tables made
+    /// on GetConnection()'s connection; a call given a connection or transaction runs on that.
     /// </summary>
     public class DataLib
     {
@@ -17,6 +18,7 @@ namespace Bralerio.Shared.DataAccess
         private readonly DbProviderFactory factory;
         private readonly string connectionString;
         private readonly string dbInUse;
+        private DbConnection connection;
         #endregion
 
         #region Constructor
@@ -44,12 +46,18 @@ namespace Bralerio.Shared.DataAccess
             return parameter;
         }
 
-        /// <summary>Returns a new open connection; the caller closes it.</summary>
+        /// <summary>Returns this DataLib's connection, made on first use and opened when it is not open.</summary>
         public IDbConnection GetConnection()
         {
-            DbConnection connection = factory.CreateConnection();
-            connection.ConnectionString = connectionString;
-            connection.Open();
+            if (connection == null)
+            {
+                connection = factory.CreateConnection();
+                connection.ConnectionString = connectionString;
+            }
+            if (connection.State != ConnectionState.Open)
+            {
+                connection.Open();
+            }
             return connection;
         }
         #endregion
@@ -129,36 +137,25 @@ namespace Bralerio.Shared.DataAccess
 
         private T Run<T>(IDbConnection connection, IDbTransaction transaction, CommandType commandType, string commandText, IDbDataParameter[] parameters, Func<IDbCommand, T> execute)
         {
-            bool ownConnection = connection == null;
-            if (ownConnection)
+            if (connection == null)
             {
                 connection = GetConnection();
             }
-            try
+            using (IDbCommand command = connection.CreateCommand())
             {
-                using (IDbCommand command = connection.CreateCommand())
+                command.CommandType = commandType;
+                command.CommandText = commandText;
+                command.Transaction = transaction;
+                if (parameters != null)
                 {
-                    command.CommandType = commandType;
-                    command.CommandText = commandText;
-                    command.Transaction = transaction;
-                    if (parameters != null)
+                    foreach (IDbDataParameter parameter in parameters)
                     {
-                        foreach (IDbDataParameter parameter in parameters)
-                        {
-                            command.Parameters.Add(parameter);
-                        }
+                        command.Parameters.Add(parameter);
                     }
-                    T result = execute(command);
-                    command.Parameters.Clear();
-                    return result;
                 }
-            }
-            finally
-            {
-                if (ownConnection)
-                {
-                    connection.Close();
-                }
+                T result = execute(command);
+                command.Parameters.Clear();
+                return result;
             }
         }
         #endregion
