@@ -24,7 +24,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     switch (diffrenceType.ToUpper())
                     {
                         case "D":
-                            count = count + Convert.ToInt32((endDate - startDate).TotalDays);                          
+                            count = count + Convert.ToInt32((endDate - startDate).TotalDays) + 1;
                             break;
                         case "W":
                             startDate = startDate.AddDays(7);

@@ -492,8 +492,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     procallOpenBal = Convert.ToDouble(ppfOpenBal);
                 }
 
-                // An edited row replaces the stored amount and type of that transaction, so the
-                // replay uses the new values in place of the old ones.
+                // An edited row replaces the stored amount, type and date of that transaction, so
+                // the replay uses the new values in place of the old ones.
                 if (masterDetail["PPFTranID"].ToString() != "0" && masterDetail["RowStatus"].ToString() == "2")
                 {
                     DataRow[] drppfTran = ppfTranDetailTable.Select("PPFTranID= " + Convert.ToInt32(masterDetail["PPFTranID"]).ToString() + " ");
@@ -501,6 +501,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     {
                         masterrow["Amount"] = masterDetail["Amount"];
                         masterrow["TranType"] = masterDetail["tranType"];
+                        masterrow["TranDate"] = masterDetail["TranDate"];
                         masterrow.AcceptChanges();
                     }
 
@@ -513,10 +514,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         masterrow.Delete();
                     }
                 }
-                else if (ppfTranDetailTable.Rows.Count != 0)
+                else if (ppfTranDetailTable.Rows.Count != 0 || Convert.ToInt32(ppfOpenBal) != 0)
                 {
-                    DataRow dr = ppfTranDetailTable.Rows[ppfTranDetailTable.Rows.Count - 1];
-                    int PPFTranID = Convert.ToInt32(dr["PPFTranID"]);
+                    int PPFTranID = ppfTranDetailTable.Rows.Count != 0 ? Convert.ToInt32(ppfTranDetailTable.Rows[ppfTranDetailTable.Rows.Count - 1]["PPFTranID"]) : 0;
                     DataRow newRow = ppfTranDetailTable.NewRow();
                     newRow["PPFTranID"] = (PPFTranID + 1);
                     newRow["PPFID"] = masterDetail["PPFID"];

@@ -382,10 +382,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             double amountVal = 0.0;
             XIRRValues xirrValues = null;
             double amtHoi = 0;
-            
-            // Read before the row count check, so an empty table throws here rather than returning
-            // 0.
-            DateTime mvAsOnDate = Convert.ToDateTime(xIRRData.Rows[0]["MVDate"]);
 
             Financial financialLib = new Financial();
 

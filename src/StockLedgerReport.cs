@@ -120,15 +120,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 groupWiseBroughtAmount = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
-                                // GrpAbsRet is written only on the first row of each group; later
-                                // rows keep whatever the procedure returned.
                                 dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
                             }
                             else
                             {
-                                // Later rows of the same group reuse the XIRR from that group's
-                                // first row.
+                                // Later rows of the same group reuse the XIRR and absolute
+                                // return from that group's first row.
                                 dr["GroupXirr"] = strtGrpXirrVal;
+                                dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
                             }
                             if (memberID != Convert.ToInt32(dr["MembID"]))
                             {
@@ -149,6 +148,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             else
                             {
                                 dr["MembXirr"] = strtMemXirrVal;
+                                dr["MembAbsRet"] = GetAbsoluteReturns(groupWiseSoldAmount, memSoldAmt, memBroughtAmt);
                             }
                         }
                     }

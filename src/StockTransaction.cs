@@ -228,6 +228,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         {
                             rw["TranTypeID"] = masterRow["TranTypeID"];
                             rw["Qty"] = masterRow["Qty"];
+                            rw["TranDate"] = masterRow["TranDate"];
                             rw.AcceptChanges();
                         }
                     }
@@ -241,17 +242,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     }
                     else
                     {
-                        if (loTempTable.Rows.Count != 0)
-                        {
-                            DataRow lrowIsNew = loTempTable.Rows[loTempTable.Rows.Count - 1];
-                            int lintMaxTranID = Convert.ToInt32(lrowIsNew["TranID"]);
-                            DataRow tmpRow = loTempTable.NewRow();
-                            tmpRow["TranID"] = lintMaxTranID + 1;
-                            tmpRow["TranTypeID"] = masterRow["TranTypeID"];
-                            tmpRow["Qty"] = masterRow["Qty"];
-                            tmpRow["TranDate"] = masterRow["TranDate"];
-                            loTempTable.Rows.Add(tmpRow);
-                        }
+                        int lintMaxTranID = loTempTable.Rows.Count != 0 ? Convert.ToInt32(loTempTable.Rows[loTempTable.Rows.Count - 1]["TranID"]) : 0;
+                        DataRow tmpRow = loTempTable.NewRow();
+                        tmpRow["TranID"] = lintMaxTranID + 1;
+                        tmpRow["TranTypeID"] = masterRow["TranTypeID"];
+                        tmpRow["Qty"] = masterRow["Qty"];
+                        tmpRow["TranDate"] = masterRow["TranDate"];
+                        loTempTable.Rows.Add(tmpRow);
                     }
 
                     loView = loTempTable.DefaultView;
@@ -625,6 +622,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         {
                             rw["TranTypeID"] = masterDetail["TranTypeID"];
                             rw["Qty"] = masterDetail["Qty"];
+                            rw["TranDate"] = masterDetail["TranDate"];
                             rw.AcceptChanges();
                         }
                     }
@@ -639,17 +637,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     }
                     else
                     {
-                        if (loTempTable.Rows.Count != 0)
-                        {
-                            DataRow lrowIsNew = loTempTable.Rows[loTempTable.Rows.Count - 1];
-                            int lintMaxTranID = Convert.ToInt32(lrowIsNew["TranID"]);
-                            DataRow tmpRow = loTempTable.NewRow();
-                            tmpRow["TranID"] = lintMaxTranID + 1;
-                            tmpRow["TranTypeID"] = masterDetail["TranTypeID"];
-                            tmpRow["Qty"] = masterDetail["Qty"];
-                            tmpRow["TranDate"] = masterDetail["TranDate"];
-                            loTempTable.Rows.Add(tmpRow);
-                        }
+                        int lintMaxTranID = loTempTable.Rows.Count != 0 ? Convert.ToInt32(loTempTable.Rows[loTempTable.Rows.Count - 1]["TranID"]) : 0;
+                        DataRow tmpRow = loTempTable.NewRow();
+                        tmpRow["TranID"] = lintMaxTranID + 1;
+                        tmpRow["TranTypeID"] = masterDetail["TranTypeID"];
+                        tmpRow["Qty"] = masterDetail["Qty"];
+                        tmpRow["TranDate"] = masterDetail["TranDate"];
+                        loTempTable.Rows.Add(tmpRow);
                     }
                     loView = loTempTable.DefaultView;
                     loView.Sort = "TranDate ASC,TranID ASC";

@@ -98,6 +98,17 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void FixedTermReportCountsDailyInstalmentsAtBothEnds()
+        {
+            // a daily RD of 100 paid 1 to 5 March: five instalments
+            Database.Seed("spReportFixTermInvestment", Table("InveID,ScheCode,InveScheType,DepoFreq,Invested On,Maturity Date,PaidUpto,Amount Invested",
+                3, 7, "R", "D", new DateTime(2024, 3, 1), new DateTime(2025, 3, 1), new DateTime(2024, 3, 5), 100.0));
+            DataTable report = new FixedTermInvestmentReportMaster(DataLib).ProcessReportData(
+                Parameters("FilterType", 1, "TempCustomers", Table("LookUpID", 12).DefaultView, "StartDate", new DateTime(2024, 1, 1))).Tables[0];
+            Assert.Equal(500.0, report.Rows[0]["Amount Invested"]);
+        }
+
+        [Fact]
         public void InvestmentSchemeMasterReadsSavesAndDeletes()
         {
             Database.Seed("spInvestmentSchemeGet", Table("scheID,ScheName", 3, "Tax Saver FD"));

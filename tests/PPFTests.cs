@@ -100,6 +100,26 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void PPFTransactionReplayTakesEditedDatesAndWithdrawalsFromAccountsWithoutTransactions()
+        {
+            Database.Seed("spPPFGetAllTran", Table("PPFTranID,PPFID,TranDate,TranType,Amount", 1, 4, new DateTime(2024, 4, 5), "D", 1000.0, 2, 4, new DateTime(2024, 4, 20), "W", 400.0));
+            Database.Seed("spPPFGetMastTran", Table("OpenBala,PPFID", 100.0, 4, 2500.0, 5));
+            PPFTransactionMaster transactions = new PPFTransactionMaster(DataLib);
+
+            // the withdrawal of 400 moved before the deposit that covers it
+            DataRow moved = Transaction(2, "W", 400, 2);
+            moved["TranDate"] = new DateTime(2024, 4, 1);
+            Assert.False(transactions.ValidateMasterDetail(moved));
+
+            // account 5: opening balance 2500 and no transactions
+            DataRow withdrawal = Transaction(0, "W", 4000, 1);
+            withdrawal["PPFID"] = 5;
+            Assert.False(transactions.ValidateMasterDetail(withdrawal));
+            withdrawal["Amount"] = 2500.0;
+            Assert.True(transactions.ValidateMasterDetail(withdrawal));
+        }
+
+        [Fact]
         public void PPFReportsRunForThePeriodFilterAndMembers()
         {
             DataView members = Table("LookUpID", 12).DefaultView;
