@@ -92,7 +92,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 toDate = Convert.ToDateTime("06-Jun-2500").ToString("dd/MMM/yyyy");
                 tempDataView = (DataView)processParameters.Item("TempCustomers").Value;
                 filterBy = Convert.ToInt32(processParameters.Item("FilterBy").Value);
-                fromYear = Convert.ToDateTime(processParameters.Item("PeriodFrom").Value).Year;
+                // The April-to-March financial year that holds PeriodFrom.
+                fromYear = Convert.ToDateTime(processParameters.Item("PeriodFrom").Value).AddMonths(-3).Year;
                 toYear = Convert.ToDateTime(processParameters.Item("PeriodTo").Value).Year;
 
                 connection = dataLibrary.GetConnection();
@@ -159,9 +160,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 // year.
                 tempDataTable = finalTable.Clone();
 
-                // Rows are grouped into April-to-March financial years, starting from the year of
-                // PeriodFrom and running up to the fixed 2500 horizon. A row dated before 1 April
-                // of fromYear matches no bucket and is dropped from the result.
+                // Rows are grouped into April-to-March financial years, starting from the one that
+                // holds PeriodFrom and running up to the fixed 2500 horizon.
                 for (int i = fromYear; i <= 2500; i++)
                 {
                     // The bounds use dd/MM/yyyy text. Each bucket runs from 1 April of year i
@@ -961,17 +961,21 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 
                 if (dtQuery.Rows.Count > 0)
                 {
-                    if (!dtQuery.Columns.Contains("PayURL"))
+                    // The event table gets them too, because assigning to a missing column throws.
+                    foreach (DataTable table in new DataTable[] { dtQuery, portFolioEventTable })
                     {
-                        dtQuery.Columns.Add("PayURL", typeof(string));
-                    }
-                    if (!dtQuery.Columns.Contains("BasicPrem"))
-                    {
-                        dtQuery.Columns.Add("BasicPrem", typeof(Double));
-                    }
-                    if (!dtQuery.Columns.Contains("PaymMode"))
-                    {
-                        dtQuery.Columns.Add("PaymMode", typeof(string));
+                        if (!table.Columns.Contains("PayURL"))
+                        {
+                            table.Columns.Add("PayURL", typeof(string));
+                        }
+                        if (!table.Columns.Contains("BasicPrem"))
+                        {
+                            table.Columns.Add("BasicPrem", typeof(Double));
+                        }
+                        if (!table.Columns.Contains("PaymMode"))
+                        {
+                            table.Columns.Add("PaymMode", typeof(string));
+                        }
                     }
                 }
 
@@ -2259,9 +2263,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 foreach (DataRow tablerow in swpDueDT.Rows)
                 {
                     sIPCalculationInstallments = 0;
-                    // Unlike FD interest, the count runs from PeriodFrom, not from the plan start.
-                    // For plans starting earlier it can stop before PeriodTo.
-                    GetDateDiffrence(tablerow["Frequency"].ToString(), dtpFromDate, dtpToDate, ref sIPCalculationInstallments);
+                    // As for FD interest, the count runs from the plan start to PeriodTo.
+                    GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
                     DateTime todo;
                     todo = new DateTime();
                     DateTime mat;
@@ -2516,7 +2519,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     sIPCalculationInstallments = 0;
 
-                    GetDateDiffrence(tablerow["Frequency"].ToString(), dtpFromDate, dtpToDate, ref sIPCalculationInstallments);
+                    GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
 
 
                     DateTime todo;

@@ -57,6 +57,31 @@ namespace Backend.Tests
             return parameters;
         }
 
+        /// <summary>The investor dashboard's parameters for member 12 of group 1, 1 January to 31 March 2025.</summary>
+        protected ProcessParameters Dashboard(params object[] more)
+        {
+            ProcessParameters parameters = Parameters("DBName", "WMData", "IsGroupWise", 0, "GroupID", 1, "GrouID", 1, "MembID", 12,
+                "TempMembers", null, "TempCustomers", Table("LookUpID", 12).DefaultView, "IconTable", Table("AssetID,ImageInByteArr", 1, new byte[] { 1 }),
+                "PeriodFrom", new DateTime(2025, 1, 1), "PeriodTo", new DateTime(2025, 3, 31), "FilterBy", 1);
+            for (int i = 0; i < more.Length; i += 2)
+            {
+                parameters.Add(new ProcessParameter((string)more[i], more[i + 1]));
+            }
+            return parameters;
+        }
+
+        /// <summary>Seeds the dashboard's procedures with the member and no holdings.</summary>
+        protected void SeedDashboard()
+        {
+            Database.Seed("spLookUpMembDeta", Table("MembID,GrouID,ShorName", 12, 1, "Asha"));
+            Database.Seed("spStockTotalMarketValueGet", Table("MarketValue,AsOn,GrouID,MembID", 0.0, new DateTime(2025, 1, 31), 1, 12));
+            Database.Seed("spReportFixTermInvestment", Table("InveID,MembID,GrouID,ScheCode,InveScheType,DepoFreq,Invested On,Maturity Date,PaidUpto,Amount Invested"));
+            Database.Seed("sp_EventListData", Table("DueDate,Investor,GrouName,Event"));
+            Database.Seed("sp_CashFlowEventListData", Table("DueDate,Investor,GrouName,InvestmentType,InvType"));
+            Database.Seed("spLifeInsuranceEventList", Table("PoliKey"), Table("ProdID,ProdGrouID"));
+            Database.Seed("GetMFSIPDueEventList", Table("SIPID"), Table("SIPID,DueDate"));
+        }
+
         /// <summary>The commands sent to the named object, oldest first.</summary>
         protected List<RecordedCommand> Sent(string name)
         {
