@@ -84,7 +84,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         public DataTable GetGroupwisePortfolioData(ProcessParameters parameters)
         {
-            DataTable dtPortFolioSummaryData = null;
+            DataTable dtPortFolioSummaryData = new DataTable();
             DataTable dtResPortfolioData = null;
             string dbName = string.Empty;
             int groupID = 0;

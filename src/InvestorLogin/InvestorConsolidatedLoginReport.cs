@@ -685,10 +685,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         if (ds.Tables.Count > 0)
                         {
                             ErrorLogging(" Called portFolioSummaryData Count : " + Convert.ToString(completeReportdata.Tables.Count));
-                            if (completeReportdata.Tables.Count == 0)
-                            {
-                                completeReportdata.Tables.Add(ds.Tables[0].Copy());
-                            }
+                            completeReportdata.Tables.Add(ds.Tables[0].Copy());
                         }
 
 
@@ -869,16 +866,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                 }
 
 
-                // A single row object is created before the loop and reused on each pass. It only
-                // gets Desc, Type and AsOn when the first result row has a positive Amount.
-                rw = portfolioData.NewRow();
-                rw["AssetClassID"] = AssetClassID.PMS;
                 // Convert.ToInt64 truncates, so a first-row Amount between 0 and 1 counts as not
                 // positive, and the whole PMS block is skipped.
                 if (tempData.Rows.Count > 0 && Convert.ToInt64(tempData.Rows[0]["Amount"]) > 0)
                 {
                     for (int i = 0; i < tempData.Rows.Count; i++)
                     {
+                        rw = portfolioData.NewRow();
+                        rw["AssetClassID"] = AssetClassID.PMS;
                         rw["AssetClassDesc"] = "PMS";
                         rw["Type"] = "PMS";
                         rw["AsOn"] = "(as on " + Convert.ToDateTime(tempData.Rows[i][2]).ToString("dd-MMM-yyyy") + ")";
@@ -960,10 +955,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         rw["AsOn"] = "(Purchase Value)";
                         if (!String.IsNullOrEmpty(tempData.Rows[i]["Total"].ToString()))
                         {
-                            // Amount is Sum(Total) over the whole result and not over this row.
-                            // Every FD/Bonds row added here carries the same grand total, and
-                            // DBNull from an empty sum becomes 0.
-                            rw["Amount"] = tempData.Compute("Sum(Total)", "") == DBNull.Value ? 0 : Convert.ToDouble(tempData.Compute("Sum(Total)", ""));
+                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
                             portfolioData.Rows.Add(rw);
                         }
                     }
@@ -994,11 +986,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         if (drIcon != null && drIcon.Length != 0)
                             rw["Icon"] = drIcon[0]["ImageInByteArr"];
                         rw["AsOn"] = "(Invested Amount)";
-                        // The test and the value both read row 0, so every RD row added in this
-                        // loop carries the first row's Total.
-                        if (!String.IsNullOrEmpty(tempData.Rows[0]["Total"].ToString()))
+                        if (!String.IsNullOrEmpty(tempData.Rows[i]["Total"].ToString()))
                         {
-                            rw["Amount"] = Convert.ToDouble(tempData.Rows[0]["Total"]);
+                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
                             portfolioData.Rows.Add(rw);
                         }
                     }
@@ -1094,11 +1084,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         rw["MembID"] = Convert.ToInt32(tempData.Rows[i]["MembID"]);
                         if (drIcon != null && drIcon.Length != 0)
                             rw["Icon"] = drIcon[0]["ImageInByteArr"];
-                        // PremPaid is read from row 0 for every iteration. DBNull or an empty
-                        // string becomes 0.
-                        if (!String.IsNullOrEmpty(tempData.Rows[0]["PremPaid"].ToString()))
+                        // DBNull or an empty string becomes 0.
+                        if (!String.IsNullOrEmpty(tempData.Rows[i]["PremPaid"].ToString()))
                         {
-                            rw["Amount"] = tempData.Rows[0]["PremPaid"] == DBNull.Value || Convert.ToString(tempData.Rows[0]["PremPaid"]) == "" ? 0 : Convert.ToDouble(tempData.Rows[0]["PremPaid"]);
+                            rw["Amount"] = tempData.Rows[i]["PremPaid"] == DBNull.Value || Convert.ToString(tempData.Rows[i]["PremPaid"]) == "" ? 0 : Convert.ToDouble(tempData.Rows[i]["PremPaid"]);
                             portfolioData.Rows.Add(rw);
                         }
                     }
