@@ -302,7 +302,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                         iDbParameters = new IDbDataParameter[10];
 
-                        iDbParameters[0] = dataLib.CreateParameter("@BullionSaleID", System.Data.DbType.Int32, bullSaleID);
+                        // A stored payment keeps its own sale; a new one goes to the sale saved last.
+                        iDbParameters[0] = dataLib.CreateParameter("@BullionSaleID", System.Data.DbType.Int32, paymentDetails.Columns.Contains("BullionSaleID") && dr["BullionSaleID"] != System.DBNull.Value ? dr["BullionSaleID"] : bullSaleID);
                         iDbParameters[1] = dataLib.CreateParameter("@TranDate", System.Data.DbType.DateTime, dr["TranDate"]);
                         iDbParameters[2] = dataLib.CreateParameter("@TranType", System.Data.DbType.String, dr["TranType"]);
                         iDbParameters[3] = dataLib.CreateParameter("@Amount", System.Data.DbType.Double, dr["Amount"]);

@@ -670,7 +670,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         #region Certificate Details
 
         /// <summary>
-        /// Sends each changed certificate range and then each deleted one to the same procedure.
+        /// Sends each added or modified certificate range and then each deleted one to the same procedure.
         /// The RowStatus parameter selects the action.
         /// </summary>
         internal bool SaveCertificateDetails(DataTable certificateTable, int inveID)
@@ -680,7 +680,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             try
             {
 
-                foreach (DataRow dr in certificateTable.Select("RowStatus <> " + Convert.ToByte(RowStatus.Unchanged).ToString()))
+                foreach (DataRow dr in certificateTable.Select("RowStatus <> " + Convert.ToByte(RowStatus.Unchanged).ToString() + " AND RowStatus <> " + Convert.ToByte(RowStatus.Deleted).ToString()))
                 {
 
                     iDbParameters = new IDbDataParameter[8];
@@ -774,9 +774,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             catch
             {
+                throw;
             }
-            // Returns false whenever the check could not run, because every exception is caught
-            // and the flag keeps its initial false.
             return isDuplicate;
         }
     }

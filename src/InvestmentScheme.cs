@@ -163,9 +163,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 iDbParameters[18] = dataLib.CreateParameter("@ScheAvaiFrom", DbType.DateTime, masterRow["ScheAvaiFrom"]);
                 iDbParameters[19] = dataLib.CreateParameter("@ScheAvaiTo", DbType.DateTime, masterRow["ScheAvaiTo"]);
                 iDbParameters[20] = dataLib.CreateParameter("@ScheTermDays", DbType.Int32, masterRow["ScheTermDays"]);
-                // Unlike the other columns, isRBIBond goes through Convert.ToBoolean, so a DBNull
-                // here throws InvalidCastException instead of reaching the procedure.
-                iDbParameters[21] = dataLib.CreateParameter("@isRBIBond", DbType.Boolean, Convert.ToBoolean(masterRow["isRBIBond"]));
+                // isRBIBond goes through Convert.ToBoolean; a DBNull reaches the procedure as it is.
+                iDbParameters[21] = dataLib.CreateParameter("@isRBIBond", DbType.Boolean, masterRow["isRBIBond"] == DBNull.Value ? DBNull.Value : (object)Convert.ToBoolean(masterRow["isRBIBond"]));
                 iDbParameters[22] = dataLib.CreateParameter("@RBIBondMonth", DbType.String, masterRow["RBIBondMonth"]);
                 dataLib.ExecuteNonQuery(CommandType.StoredProcedure, procedureName, iDbParameters);
                 return true;

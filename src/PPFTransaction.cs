@@ -485,9 +485,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 ppfTranDetailTable = dataLib.ExecuteDataset(CommandType.StoredProcedure, storedProc, commandParameters).Tables[0];
                 storedProc = DBSettings.CommonDBName(dataLib.DBInUse) + "." + DBSettings.DBObjectOwner + ".spPPFGetMastTran";
                 ppfOpenBal = dataLib.ExecuteScalar(CommandType.StoredProcedure, storedProc, commandParameters);
-                // The scalar is the account's opening balance. Convert.ToInt32 rounds it, so an
-                // opening balance under 0.5 counts as zero and the replay starts from 0.
-                if (Convert.ToInt32(ppfOpenBal) != 0)
+                // The scalar is the account's opening balance.
+                if (Convert.ToDouble(ppfOpenBal) != 0)
                 {
                     procallOpenBal = Convert.ToDouble(ppfOpenBal);
                 }
@@ -514,7 +513,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         masterrow.Delete();
                     }
                 }
-                else if (ppfTranDetailTable.Rows.Count != 0 || Convert.ToInt32(ppfOpenBal) != 0)
+                else if (ppfTranDetailTable.Rows.Count != 0 || Convert.ToDouble(ppfOpenBal) != 0)
                 {
                     int PPFTranID = ppfTranDetailTable.Rows.Count != 0 ? Convert.ToInt32(ppfTranDetailTable.Rows[ppfTranDetailTable.Rows.Count - 1]["PPFTranID"]) : 0;
                     DataRow newRow = ppfTranDetailTable.NewRow();
@@ -525,7 +524,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     newRow["Amount"] = masterDetail["Amount"];
                     ppfTranDetailTable.Rows.Add(newRow);
                 }
-                else if (Convert.ToInt32(ppfOpenBal) == 0 && masterDetail["tranType"].ToString() == "W")
+                else if (Convert.ToDouble(ppfOpenBal) == 0 && masterDetail["tranType"].ToString() == "W")
                 {
                     return returnvalue = false;
                 }
@@ -548,10 +547,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     {
                         procallOpenBal += Convert.ToDouble(dvppf[procIndex]["Amount"]);
                     }
-                    // The balance is rounded to an int before the test, so a shortfall under 0.5
-                    // still passes. Example: opening 100, deposit 50, withdrawal 150.4 gives -0.4,
-                    // which rounds to 0 and is allowed.
-                    returnvalue = Convert.ToInt32(procallOpenBal) >= 0;
+                    // The balance is rounded to paise before the test, so any shortfall fails.
+                    // Example: opening 100, deposit 50, withdrawal 150.4 gives -0.4, refused.
+                    returnvalue = Math.Round(procallOpenBal, 2) >= 0;
                     if (!returnvalue)
                     {
                         break;

@@ -96,19 +96,20 @@ namespace Backend.Tests
             sale.Rows.Add(DBNull.Value, 1, DateTime.Today, "Buyer", 5, 6500, 0, 32500);
             sale.Rows.Add(49, 3, DateTime.Today, "Old buyer", 1, 6000, 0, 6000);
             DataTable payments = detail.Tables.Add("SalesPaymentTable");
-            foreach (string column in "BullionTranID,RowStatus,TranDate,TranType,Amount,TranModeID,BankName,BankAccountNo,TranRefeNumb,ShorRema".Split(','))
+            foreach (string column in "BullionTranID,RowStatus,TranDate,TranType,Amount,TranModeID,BankName,BankAccountNo,TranRefeNumb,ShorRema,BullionSaleID".Split(','))
             {
                 payments.Columns.Add(column);
             }
-            payments.Rows.Add(DBNull.Value, 1, DateTime.Today, "R", 32500, 1, "Bank", "11", "CHQ1", "");
+            payments.Rows.Add(80, 2, DateTime.Today, "R", 6000, 1, "Bank", "11", "CHQ0", "", 48);
+            payments.Rows.Add(DBNull.Value, 1, DateTime.Today, "R", 32500, 1, "Bank", "11", "CHQ1", "", DBNull.Value);
             detail.Tables.Add(Documents(DBNull.Value, 1, ""));
 
             DataRow master = Table("BullionID,MembID", 5, 12).Rows[0];
             Assert.True(sales.SaveMasterDetail(master, detail));
             Assert.Equal(5, SentValue("spBullionsSales", "@BullionID"));
             Assert.Equal("49", SentValue("spBullionsSalesDelete", "@BullSaleID"));
-            // the payment goes to the sale just created
-            Assert.Equal(Convert.ToInt32(sale.Rows[0]["BullSaleID"]), SentValue("spBullionsPayment", "@BullionSaleID"));
+            // a stored payment keeps its sale; the new one goes to the sale just created
+            Assert.Equal(new object[] { "48", Convert.ToInt32(sale.Rows[0]["BullSaleID"]) }, Sent("spBullionsPayment").Select(c => c.Parameters.Single(p => p.Key == "@BullionSaleID").Value));
             Assert.Equal(5, SentValue("spBullionSaleDocuMappSave", "@BullionSaleID"));
         }
 

@@ -54,6 +54,8 @@ namespace Backend.Tests
                 certificates.Columns.Add(column);
             }
             certificates.Rows.Add(DBNull.Value, 1, 5, 2, "C1", "C2", "1000", 3);
+            // added and deleted before the save: not saved
+            certificates.Rows.Add(DBNull.Value, 3, 6, 1, "C3", "C3", "1000", 3);
 
             Assert.True(fixedTerm.SaveMasterDetail(row, detail));
             int inveID = (int)row["InveID"];
@@ -68,7 +70,7 @@ namespace Backend.Tests
             Assert.Equal(2, Sent("spFixedIncomeScheTranSave").Count);
             Assert.Equal(72, SentValue("spFixedIncomeScheTranDelete", "@invTranID"));
             Assert.NotEqual(DBNull.Value, deposits.Rows[0]["InveTranID"]);
-            Assert.Equal(inveID, SentValue("spSaveCertDetaPostInvest", "@InveID"));
+            Assert.Equal(inveID, Sent("spSaveCertDetaPostInvest").Single(c => Equals(c.Parameters.Single(p => p.Key == "@RowStatus").Value, 0)).Parameters.Single(p => p.Key == "@InveID").Value);
 
             Assert.True(fixedTerm.DeleteMasterDetail(Keys("InveID", inveID)));
             Assert.Equal(inveID, SentValue("spDeleteFixedIncoInve", "@inveID"));
@@ -126,6 +128,10 @@ namespace Backend.Tests
             row["isRBIBond"] = "false";
             Assert.True(schemes.SaveMasterDetail(row, null));
             Assert.Equal("New Bond", SentValue("spInvestSchemeSave", "@ScheName"));
+            // a bond flag never set goes as DBNull, as the other columns do
+            row["isRBIBond"] = DBNull.Value;
+            Assert.True(schemes.SaveMasterDetail(row, null));
+            Assert.Equal(DBNull.Value, SentValue("spInvestSchemeSave", "@isRBIBond"));
             Assert.True(schemes.DeleteMasterDetail(Keys("ScheID", 3)));
             Assert.Equal(3, SentValue("spInvestmentSchemeDelete", "@scheID"));
             Assert.Throws<NotSupportedException>(() => schemes.GetDetailData(null));
