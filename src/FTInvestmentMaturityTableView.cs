@@ -64,8 +64,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             string strSelectCol = "InveID,MembID,ScheCode,GrouID,GrouCode,FullName,[Investment Type],CertificateNo,[Invested On],[Amount Invested],[Maturity Date],ShorRema,DepoFreq,PaidUpto";
             string strFromTable = "<AppDBName>vwFixedTermInvestment";
-            string str = System.Convert.ToDateTime(parameters.Item("fromDate").Value).ToString("MM/dd/yyyy");
-            string end = System.Convert.ToDateTime(parameters.Item("toDate").Value).ToString("MM/dd/yyyy");
+            string str = System.Convert.ToDateTime(parameters.Item("fromDate").Value).ToString("yyyyMMdd");
+            string end = System.Convert.ToDateTime(parameters.Item("toDate").Value).ToString("yyyyMMdd");
             string strWhereClause = "[Maturity Date]  BETWEEN '" + str + "' AND '" + end + "'";
             string strPrimaryKeyColumn = "InveID";
 
@@ -117,9 +117,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             sqlSrt.Append("SELECT TOP " + pageSize.ToString() + " " + strSelectCol + " ");
             sqlSrt.Append("FROM (SELECT TOP " + pageSize.ToString() + " " + strSelectCol + " ");
-            sqlSrt.Append("FROM ( SELECT TOP " + (pageSize * startPage).ToString() + " " + strSelectCol + " ");
+            // RowNumb leaves out the earlier pages' rows, so a short last page holds only its own.
+            sqlSrt.Append("FROM ( SELECT TOP " + (pageSize * startPage).ToString() + " " + strSelectCol + ", ROW_NUMBER() OVER (ORDER BY " + strSortOrderColumn + ") AS RowNumb ");
             sqlSrt.Append("FROM " + strFromTable + " " + strWhereClause + " ");
-            sqlSrt.Append("ORDER BY " + strSortOrderColumn + " ) As T1 ");
+            sqlSrt.Append("ORDER BY " + strSortOrderColumn + " ) As T1 WHERE RowNumb > " + (pageSize * (startPage - 1)).ToString() + " ");
             sqlSrt.Append("ORDER BY " + Qry + " ) As T2 ");
             sqlSrt.Append("ORDER BY " + strSortOrderColumn);
 

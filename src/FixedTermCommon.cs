@@ -24,7 +24,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     switch (diffrenceType.ToUpper())
                     {
                         case "D":
-                            count = count + Convert.ToInt32((endDate - startDate).TotalDays) + 1;
+                            count = count + Convert.ToInt32((endDate.Date - startDate.Date).TotalDays) + 1;
                             break;
                         case "W":
                             startDate = startDate.AddDays(7);

@@ -183,30 +183,30 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     dwCount = 0;
                     dbCountBalance = 0;
-                    if (Convert.ToString(drRow["DepoFreq"]) == "M")
+                    if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "M")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddMonths(-1);
                         
                     }
-                    else if (Convert.ToString(drRow["DepoFreq"]) == "Q")
+                    else if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "Q")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddMonths(-3);
                         
                     }
-                    else if (Convert.ToString(drRow["DepoFreq"]) == "H")
+                    else if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "H")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddMonths(-6); 
                         
                     }
-                    else if (Convert.ToString(drRow["DepoFreq"]) == "Y")
+                    else if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "Y")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddYears(-1); 
                     }
-                    else if (Convert.ToString(drRow["DepoFreq"]) == "W")
+                    else if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "W")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddDays(-7);
                     }
-                    else if (Convert.ToString(drRow["DepoFreq"]) == "D")
+                    else if (Convert.ToString(drRow["DepoFreq"]).ToUpper() == "D")
                     {
                         dtEnd = Convert.ToDateTime(drRow["Maturity Date"]).AddDays(-1);
                     }

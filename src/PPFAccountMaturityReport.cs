@@ -198,7 +198,8 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                sb = new StringBuilder();
                    sb.Append( "SELECT TOP " + pageSize.ToString() + " " + fieldList + " ");
                    sb.Append("FROM (SELECT TOP " + pageSize.ToString() + " " + fieldList + " ");
-                   sb.Append("FROM ( SELECT TOP " + (pageSize * currentPage).ToString() + " " + fieldList + " ");
+                   // RowNumb leaves out the earlier pages' rows, so a short last page holds only its own.
+                   sb.Append("FROM ( SELECT TOP " + (pageSize * currentPage).ToString() + " " + fieldList + ", ROW_NUMBER() OVER (ORDER BY " + orderBy1 + ") AS RowNumb ");
                 sb.Append("FROM " + fromTable + " ");
                 if (isJoin)
                 {
@@ -206,7 +207,7 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 }
                    
                    sb.Append(whereClause + " ");
-                   sb.Append("ORDER BY " + orderBy1 + " ) As T1 ");
+                   sb.Append("ORDER BY " + orderBy1 + " ) As T1 WHERE RowNumb > " + (pageSize * (currentPage - 1)).ToString() + " ");
                    sb.Append("ORDER BY " + orderBy2 + " ) As T2 ");
                    sb.Append("ORDER BY " + orderBy1 );
                #endregion

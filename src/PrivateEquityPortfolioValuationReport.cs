@@ -99,7 +99,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         if (prevGroupId != Convert.ToInt32(dr["GrouID"]))
                         {
                             //--sum--
-                            groupMarketValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
+                            groupMarketValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             // Recorded before the group XIRR call so the call and later rows use
                             // the same group ID.
                             prevGroupId = Convert.ToInt32(dr["GrouID"]);
@@ -107,7 +107,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             dr["GroupXirr"] = GetXIRRFund(0, prevGroupId, 0, groupMarketValue, lastWithdrawalDate);
                             GroupWiseXirr = Convert.ToDouble(dr["GroupXirr"]);
                             // Same sum as groupMarketValue, kept apart for the absolute return.
-                            grpMarValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
+                            grpMarValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             grpSellingValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(SellingPrice)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             grpCostValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(CostPrice)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             //--Group Absolute --
@@ -124,14 +124,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         if (prevAgentId != Convert.ToInt32(dr["MembID"]))
                         {
                             //--sum--
-                            agentMarketValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
+                            agentMarketValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             // Recorded before the member XIRR call so the call and later rows use
                             // the same member ID.
                             prevAgentId = Convert.ToInt32(dr["MembID"]);
                             //--MembXIRR--
                             dr["MembXirr"] = GetXIRRFund(prevAgentId, 0, 0, agentMarketValue, lastWithdrawalDate);
                             AgentWiseXirr = Convert.ToDouble(dr["MembXirr"]);
-                            membMarValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
+                            membMarValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             membSellingValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(SellingPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             membCostValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(CostPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             //--Memb Absolute --

@@ -89,7 +89,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                         // Member total for the current row; the value is not read again later in
                         // the loop.
-                        MemberMarketValue = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("Sum(MarketValue)", "Membid=" + dr["MembID"]?.ToString()));
+                        MemberMarketValue = dataSet.Tables["StocksLedgerTable"].Compute("Sum(MarketValue)", "Membid=" + dr["MembID"]?.ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("Sum(MarketValue)", "Membid=" + dr["MembID"]?.ToString()));
 
                         if (doCalculateXIRRVal)
                         {
@@ -111,13 +111,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             // 0, so a real id of 0 on the first row would skip the calculation.
                             if (groupid != Convert.ToInt32(dr["GrouID"]))
                             {
-                                grpMarketValue = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
+                                grpMarketValue = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 groupid = Convert.ToInt32(dr["GrouID"]);
                                 dr["GroupXirr"] = GetXIRRGroup(true, Convert.ToInt32(dr["GrouID"]), grpMarketValue, Bralerio.Shared.VMGold.MF.XIRRType.IsGroupWise, tillDate, lastwithdrawlDate);
                                 strtGrpXirrVal = Convert.ToDouble(dr["GroupXirr"]);
                                 // Current market value of the group, used as the value held in the
                                 // absolute-return formula.
-                                groupWiseBroughtAmount = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
+                                groupWiseBroughtAmount = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
@@ -131,14 +131,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             }
                             if (memberID != Convert.ToInt32(dr["MembID"]))
                             {
-                                memMarketValue = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
+                                memMarketValue = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 memberID = Convert.ToInt32(dr["MembID"]);
                                 dr["MembXirr"] = GetXIRRGroup(true, Convert.ToInt32(dr["MembID"]), memMarketValue, Bralerio.Shared.VMGold.MF.XIRRType.IsMemberWise, tillDate, lastwithdrawlDate);
                                 strtMemXirrVal = Convert.ToDouble(dr["MembXirr"]);
 
                                 // Despite the name, this is the member's summed market value, used
                                 // as the value held.
-                                groupWiseSoldAmount = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
+                                groupWiseSoldAmount = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 memSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 memBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 // For example, value 1200, sold 300, bought 1000 gives ((1200 +

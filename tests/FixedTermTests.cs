@@ -102,12 +102,15 @@ namespace Backend.Tests
         [Fact]
         public void FixedTermReportCountsDailyInstalmentsAtBothEnds()
         {
-            // a daily RD of 100 paid 1 to 5 March: five instalments
+            // a monthly RD written in lower case, paid January to March: three instalments;
+            // a daily RD of 100 paid 1 to 5 March: five, whatever the times of day
             Database.Seed("spReportFixTermInvestment", Table("InveID,ScheCode,InveScheType,DepoFreq,Invested On,Maturity Date,PaidUpto,Amount Invested",
-                3, 7, "R", "D", new DateTime(2024, 3, 1), new DateTime(2025, 3, 1), new DateTime(2024, 3, 5), 100.0));
+                5, 7, "R", "m", new DateTime(2024, 1, 1), new DateTime(2025, 1, 1), new DateTime(2024, 3, 1), 1000.0,
+                3, 7, "R", "D", new DateTime(2024, 3, 1), new DateTime(2025, 3, 1), new DateTime(2024, 3, 5), 100.0,
+                4, 7, "R", "D", new DateTime(2024, 3, 1, 20, 0, 0), new DateTime(2025, 3, 1), new DateTime(2024, 3, 5, 6, 0, 0), 100.0));
             DataTable report = new FixedTermInvestmentReportMaster(DataLib).ProcessReportData(
                 Parameters("FilterType", 1, "TempCustomers", Table("LookUpID", 12).DefaultView, "StartDate", new DateTime(2024, 1, 1))).Tables[0];
-            Assert.Equal(500.0, report.Rows[0]["Amount Invested"]);
+            Assert.Equal(new[] { 3000.0, 500.0, 500.0 }, report.Rows.Cast<DataRow>().Select(r => (double)r["Amount Invested"]));
         }
 
         [Fact]
@@ -149,8 +152,8 @@ namespace Backend.Tests
             Database.Seed("spGetTableViewDetails", Table("InveID", 1));
             view.GetTableViewPageData(Keys("fromDate", new DateTime(2025, 1, 1), "toDate", new DateTime(2025, 3, 31), "OrderByColumn", "", "OrderBy", "ASC", "filterCriteria", "MembID = 12", "pageSize", 5, "CurrentPage", 3));
             string columns = "InveID,MembID,ScheCode,GrouID,GrouCode,FullName,[Investment Type],CertificateNo,[Invested On],[Amount Invested],[Maturity Date],ShorRema,DepoFreq,PaidUpto";
-            Assert.Equal("SELECT TOP 5 " + columns + " FROM (SELECT TOP 5 " + columns + " FROM ( SELECT TOP 15 " + columns + " FROM WMData.dbo.vwFixedTermInvestment  WHERE [Maturity Date]  BETWEEN '01/01/2025' AND '03/31/2025' And MembID = 12 "
-                + "ORDER BY [Invested On] ASC , InveID ASC  ) As T1 ORDER BY [Invested On] DESC , InveID DESC  ) As T2 ORDER BY [Invested On] ASC , InveID ASC ", Sent("spGetTableViewDetails").Single().Parameters.Single().Value);
+            Assert.Equal("SELECT TOP 5 " + columns + " FROM (SELECT TOP 5 " + columns + " FROM ( SELECT TOP 15 " + columns + ", ROW_NUMBER() OVER (ORDER BY [Invested On] ASC , InveID ASC ) AS RowNumb FROM WMData.dbo.vwFixedTermInvestment  WHERE [Maturity Date]  BETWEEN '20250101' AND '20250331' And MembID = 12 "
+                + "ORDER BY [Invested On] ASC , InveID ASC  ) As T1 WHERE RowNumb > 10 ORDER BY [Invested On] DESC , InveID DESC  ) As T2 ORDER BY [Invested On] ASC , InveID ASC ", Sent("spGetTableViewDetails").Single().Parameters.Single().Value);
         }
     }
 }

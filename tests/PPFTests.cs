@@ -166,8 +166,8 @@ namespace Backend.Tests
             Assert.Equal("PPF-001", maturity.GetPPFAccountMaturityDetails(page).Rows[0]["AccoNumb"]);
             string query = (string)Sent("spGetTableViewDetails").Last().Parameters.Single().Value;
             Assert.Equal("SELECT TOP 10 PPFID,AccoOpenDate,FullName,GrouCode,AccoNumb,BankName,OpenBalaAmou,MatuDate FROM (SELECT TOP 10 PPFID,AccoOpenDate,FullName,GrouCode,AccoNumb,BankName,OpenBalaAmou,MatuDate "
-                + "FROM ( SELECT TOP 20 PPFID,AccoOpenDate,FullName,GrouCode,AccoNumb,BankName,OpenBalaAmou,MatuDate FROM WMData.dbo.vwPPFNewAccounts A  INNER JOIN #TempMember TM ON A.AccoID = TM.IDFld  "
-                + "WHERE MatuDate < '2030-01-01' ORDER BY [MatuDate] DESC , PPFID DESC  ) As T1 ORDER BY [MatuDate] ASC , PPFID ASC  ) As T2 ORDER BY [MatuDate] DESC , PPFID DESC ", query);
+                + "FROM ( SELECT TOP 20 PPFID,AccoOpenDate,FullName,GrouCode,AccoNumb,BankName,OpenBalaAmou,MatuDate, ROW_NUMBER() OVER (ORDER BY [MatuDate] DESC , PPFID DESC ) AS RowNumb FROM WMData.dbo.vwPPFNewAccounts A  INNER JOIN #TempMember TM ON A.AccoID = TM.IDFld  "
+                + "WHERE MatuDate < '2030-01-01' ORDER BY [MatuDate] DESC , PPFID DESC  ) As T1 WHERE RowNumb > 10 ORDER BY [MatuDate] ASC , PPFID ASC  ) As T2 ORDER BY [MatuDate] DESC , PPFID DESC ", query);
 
             page.Item("FilterType").Value = 2;
             maturity.GetPPFAccountMaturityReportDetails(page);
