@@ -433,9 +433,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         drInvestmentTypeIcon = invImageTable.Select("AssetID=" + Convert.ToInt32(AssetClassID.PPF).ToString());
                         if (drInvestmentTypeIcon != null && drInvestmentTypeIcon.Length != 0)
                             dr["Icon"] = drInvestmentTypeIcon[0]["ImageInByteArr"];
-                        // The PPF web branch formats the date without checking for an empty value
-                        // first, unlike the other classes.
-                        if (parameters.Item("IsMobileApp") == null)
+                        if (parameters.Item("IsMobileApp") == null && !string.IsNullOrEmpty(dtPortFolioSummaryData.Rows[0][1].ToString()))
                         {
                             dr["AsOn"] = "(as on " + Convert.ToDateTime(dtPortFolioSummaryData.Rows[0][1]).ToString("dd-MMM-yyyy") + ")";
                         }
@@ -447,15 +445,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             dr["AsOn"] = "(" + Convert.ToDateTime(dtPortFolioSummaryData.Rows[0][1]).ToString("dd-MM-yy") + ")";
                         }
                     }
+                    dr["Type"] = "PPF";
+                    // As for the stock, MF and ULIP classes, the PPF row is added only with an
+                    // amount.
                     if (!string.IsNullOrEmpty(dtPortFolioSummaryData.Rows[0][0].ToString()))
                     {
                         dr["Amount"] = Convert.ToDouble(dtPortFolioSummaryData.Rows[0]["Total"]);
+                        dtResPortfolioData.Rows.Add(dr);
                     }
-
-                    dr["Type"] = "PPF";
-                    // Unlike the stock, MF and ULIP classes, the PPF row is added even when its
-                    // amount is blank. The same holds for bullion.
-                    dtResPortfolioData.Rows.Add(dr);
                     dtPortFolioSummaryData.Rows.Clear();
                 }
                 dr = null;
@@ -678,6 +675,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         }
 
                     }
+                    else
+                    {
+                        // As in GetGroupwisePortfolioData, both IDs are taken as given.
+                        membID = Convert.ToInt32(processParameters.Item("MembID").Value);
+                        groupID = Convert.ToInt32(processParameters.Item("GroupID").Value);
+                    }
                     dsRes.Tables.Add(GetInsuranceCover(dbName, groupID, membID));
                     if (processParameters.Item("IsForHomePage") == null)
                     {
@@ -704,7 +707,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     DataTable dt = new DataTable();
                     dvmembers = dtMembers.DefaultView;
 
-                    if (Convert.ToInt32(processParameters.Item("IsGroupWise").Value) == 1)
+                    if (processParameters.Item("IsGroupWise") != null && Convert.ToInt32(processParameters.Item("IsGroupWise").Value) == 1)
                     {
                         // Group-wise, only the members of the chosen group are kept. Otherwise
                         // only the chosen member is kept.
@@ -1107,8 +1110,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
 
 
-                    // The stock block does not copy MembInde. For a member whose only holding is
-                    // stock, MembInde stays null.
                     filterRow = dtPortfolioData.Select("AssetClassID=" + Convert.ToInt32(AssetClassID.Stock).ToString() + " and MembID=" + Convert.ToInt32(r["MembID"]).ToString());
                     drLocal = dtResPortfolioData.NewRow();
 
@@ -1122,6 +1123,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             drLocal["GroupID"] = r1["GroupID"];
                             drLocal["MemberName"] = r["FullName"];
                             drLocal["MembID"] = r["MembID"];
+                            drLocal["MembInde"] = r["MembInde"];
                             drLocal["Stock"] = r1["Amount"];
                         }
                     }

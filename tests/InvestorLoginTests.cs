@@ -35,6 +35,29 @@ namespace Backend.Tests
             Assert.DoesNotContain(summary.Rows.Cast<DataRow>(), r => Equals(r["Type"], "Stocks"));
         }
 
+        [Fact]
+        public void InvestorDashboardTakesAPPFTotalWithNoDateOrAmountAndNoGroupWiseFlag()
+        {
+            SeedDashboard();
+            Database.Seed("spPPFTotalGet", Table("Total,AsOn", 0.0, DBNull.Value));
+            ProcessParameters parameters = new ProcessParameters();
+            foreach (ProcessParameter parameter in Dashboard())
+            {
+                if (parameter.Name != "IsGroupWise")
+                {
+                    parameters.Add(parameter);
+                }
+            }
+            DataTable summary = new InvestorLoginReportMaster(DataLib).ProcessReportData(parameters).Tables["SummaryData"];
+            DataRow ppf = summary.Select("Type LIKE 'PPF*'").Single();
+            Assert.Equal(new object[] { 0.0, DBNull.Value }, new[] { ppf["Amount"], ppf["AsOn"] });
+
+            // a PPF total with no amount is left out
+            Database.Seed("spPPFTotalGet", Table("Total,AsOn", DBNull.Value, new DateTime(2025, 1, 31)));
+            summary = new InvestorLoginReportMaster(DataLib).ProcessReportData(Dashboard()).Tables["SummaryData"];
+            Assert.Empty(summary.Select("Type LIKE 'PPF*'"));
+        }
+
         /// <summary>The consolidated dashboard's summary, member-wise, for members 12 and 13 of group 1.</summary>
         private DataTable ConsolidatedSummary(params object[] more)
         {
@@ -45,7 +68,7 @@ namespace Backend.Tests
         }
 
         // the AssetClassID values of the summary rows
-        private const int FDsAndBonds = 5, RecurringDeposits = 6, LifeInsurance = 8, Pms = 12;
+        private const int FDsAndBonds = 5, RecurringDeposits = 6, LifeInsurance = 8, Pms = 12, PPF = 11, Bullion = 4, HealthInsurance = 9;
 
         private static object[] AmountsOf(DataTable summary, int assetClassID)
         {
@@ -67,6 +90,42 @@ namespace Backend.Tests
             // three monthly instalments each
             Assert.Equal(new object[] { 3000.0, 6000.0 }, AmountsOf(summary, RecurringDeposits));
             Assert.Equal(new object[] { 2400.0, 3600.0 }, AmountsOf(summary, LifeInsurance));
+        }
+
+        [Fact]
+        public void ConsolidatedDashboardLeavesOutBlankAmountsAndRDsOfNoGroup()
+        {
+            SeedDashboard();
+            Database.Seed("spPPFTotalGet", Table("Total,AsOn,GrouID,MembID", DBNull.Value, new DateTime(2025, 1, 31), 1, 13));
+            Database.Seed("spBullionTotalGet", Table("Total,AsOn,GrouID,MembID", DBNull.Value, new DateTime(2025, 1, 31), 1, 13));
+            // an RD of group 1, and one that names no group
+            DataTable deposits = Table("InveID,MembID,GrouID,ScheCode,InveScheType,DepoFreq,Invested On,Maturity Date,PaidUpto,Amount Invested",
+                1, 12, 1, 7, "R", "M", new DateTime(2024, 1, 1), new DateTime(2026, 1, 1), new DateTime(2024, 3, 1), 1000.0,
+                2, 13, 1, 7, "F", "M", new DateTime(2024, 1, 1), new DateTime(2026, 1, 1), new DateTime(2024, 3, 1), 2000.0);
+            deposits.Rows[1]["GrouID"] = DBNull.Value;
+            Database.Seed("spReportFixTermInvestment", deposits);
+            // cover with other-insurance premiums only: the health premium sums to 0
+            DataTable cover = Table("SumAssu,HPremium,OIPremium,GrouID,MembID", 100000.0, 0.0, 1200.0, 1, 12);
+            cover.Rows[0]["HPremium"] = DBNull.Value;
+            Database.Seed("spInsuranceCoverGet", cover);
+
+            DataTable summary = ConsolidatedSummary();
+            Assert.Empty(AmountsOf(summary, PPF));
+            Assert.Empty(AmountsOf(summary, Bullion));
+            Assert.Equal(new object[] { 3000.0 }, AmountsOf(summary, RecurringDeposits));
+            Assert.Equal(new object[] { 0.0 }, AmountsOf(summary, HealthInsurance));
+        }
+
+        [Fact]
+        public void ConsolidatedDashboardWithNoHoldingsAndNoCustomers()
+        {
+            SeedDashboard();
+            Database.Seed("spStockTotalMarketValueGet", Table("MarketValue,AsOn,GrouID,MembID"));
+            ProcessParameters parameters = Dashboard("CallFrom", "Reports");
+            parameters.Item("TempCustomers").Value = Table("LookUpID").DefaultView;
+            DataSet report = new InvestorLoginReportMaster(DataLib).ProcessReportData(parameters);
+            Assert.Empty(report.Tables["SummaryData"].Rows);
+            Assert.Empty(report.Tables["MembersData"].Rows);
         }
 
         [Fact]

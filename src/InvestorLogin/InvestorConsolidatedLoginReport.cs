@@ -308,7 +308,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                     // In group mode only head members whose GrouID is in the collected list are
                     // kept. In member mode the filter is on MembID. In both modes the result is
                     // then reduced to distinct GrouID and ShorName pairs.
-                    dr = dtMembersOfGroup.Select("IsHead=1 AND GrouID IN (" + temp + ")");
+                    dr = temp == "" ? new DataRow[0] : dtMembersOfGroup.Select("IsHead=1 AND GrouID IN (" + temp + ")");
                     if (dr.Length != 0)
                         dtMemberIDs = dr.CopyToDataTable();
                     else
@@ -321,7 +321,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                 else
                 {
 
-                    dr = dtMembersOfGroup.Select(" MembID IN (" + Acttemp + ")");
+                    dr = Acttemp == "" ? new DataRow[0] : dtMembersOfGroup.Select(" MembID IN (" + Acttemp + ")");
                     if (dr.Length != 0)
                         dtMemberIDs = dr.CopyToDataTable();
                     else
@@ -1017,13 +1017,16 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         rw["AssetClassDesc"] = "Balance in PPF Account";
                         if (drIcon != null && drIcon.Length != 0)
                             rw["Icon"] = drIcon[0]["ImageInByteArr"];
-                        // AsOn is set without an empty check, so column 1 must hold a date for
-                        // every PPF row. Amount reads the Total column but is guarded on column 0.
-                        rw["AsOn"] = "(as on " + Convert.ToDateTime(tempData.Rows[i][1]).ToString("dd-MMM-yyyy") + ")";
-                        if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
-                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
+                        // Amount reads the Total column but is guarded on column 0; a row with no
+                        // amount is left out.
+                        if (!String.IsNullOrEmpty(tempData.Rows[i][1].ToString()))
+                            rw["AsOn"] = "(as on " + Convert.ToDateTime(tempData.Rows[i][1]).ToString("dd-MMM-yyyy") + ")";
                         rw["Type"] = "PPF";
-                        portfolioData.Rows.Add(rw);
+                        if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
+                        {
+                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
+                            portfolioData.Rows.Add(rw);
+                        }
                     }
                     tempData.Rows.Clear();
                 }
@@ -1052,10 +1055,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                             rw["Icon"] = drIcon[0]["ImageInByteArr"];
                         if (!String.IsNullOrEmpty(tempData.Rows[i][1].ToString()))
                             rw["AsOn"] = "(as on " + Convert.ToDateTime(tempData.Rows[i][1]).ToString("dd-MMM-yyyy") + ")";
-                        if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
-                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
                         rw["Type"] = "Bullion";
-                        portfolioData.Rows.Add(rw);
+                        if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
+                        {
+                            rw["Amount"] = Convert.ToDouble(tempData.Rows[i]["Total"]);
+                            portfolioData.Rows.Add(rw);
+                        }
                     }
                     tempData.Rows.Clear();
                 }
@@ -1116,10 +1121,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         rw["MembID"] = Convert.ToInt32(tempData.Rows[i]["MembID"]);
                         if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
                         {
-                            // Compute returns DBNull when every HPremium is null, and
-                            // Convert.ToDecimal throws on DBNull. The stored decimal is converted
-                            // into the double Amount column.
-                            rw["Amount"] = Convert.ToDecimal(tempData.Compute("SUM(HPremium)", string.Empty));
+                            // Compute returns DBNull when every HPremium is null, which counts as 0.
+                            // The stored decimal is converted into the double Amount column.
+                            rw["Amount"] = tempData.Compute("SUM(HPremium)", string.Empty) == DBNull.Value ? 0 : Convert.ToDecimal(tempData.Compute("SUM(HPremium)", string.Empty));
                             portfolioData.Rows.Add(rw);
                         }
                     }
@@ -1148,7 +1152,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                         rw["MembID"] = Convert.ToInt32(tempData.Rows[i]["MembID"]);
                         if (!String.IsNullOrEmpty(tempData.Rows[i][0].ToString()))
                         {
-                            rw["Amount"] = Convert.ToDecimal(tempData.Compute("SUM(OIPremium)", string.Empty));
+                            rw["Amount"] = tempData.Compute("SUM(OIPremium)", string.Empty) == DBNull.Value ? 0 : Convert.ToDecimal(tempData.Compute("SUM(OIPremium)", string.Empty));
                             portfolioData.Rows.Add(rw);
                         }
                     }
@@ -1649,10 +1653,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                 if (AllRDs != null && (AllRDs.Rows.Count > 0))
                 {
 
-                    // In this filter expression AND binds tighter than OR. Rows with ScheCode 7,
-                    // 12 or 17 are taken whatever their GROUID, and the non-null GROUID test
-                    // applies only to InveScheType 'R' rows.
-                    rows = AllRDs.Select("ScheCode IN(7, 12, 17 ) OR InveScheType='R' AND GROUID IS NOT NULL");
+                    // Rows with ScheCode 7, 12 or 17 or InveScheType 'R' are taken when their GROUID
+                    // is not null.
+                    rows = AllRDs.Select("(ScheCode IN(7, 12, 17 ) OR InveScheType='R') AND GROUID IS NOT NULL");
                     if (rows != null && rows.Length != 0)
                     {
                         FilteredRDTrans = rows.CopyToDataTable();
