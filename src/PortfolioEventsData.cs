@@ -340,8 +340,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     }
                 }
 
-                //Outstanding OpenSIP and nextInstalment
-                if (portFolioEventTable != null)
+                //Outstanding OpenSIP and nextInstalment, when the data set holds them
+                if (portFolioEventTable != null && returnDataSet.Tables.Count > 0)
                 {
                     // Copies outstanding SIP rows into the event table under the fixed
                     // InvestmentType "SIP" with ScheCode 0. The source rows must supply
@@ -768,11 +768,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     drRow["BusiEmai"] = dr["BusiEmai"];
                                     drRow["DefaLandLine"] = dr["DefaLandLine"];
                                     drRow["GrouCode"] = dr["GrouCode"];
-                                    // The text is appended to the policy row itself, so each later
-                                    // cash flow of the same policy carries all earlier
-                                    // CashFlowAmount/InstallmentNo entries too.
-                                    dr["OtherInfo"] = dr["OtherInfo"] + ",CashFlowAmount=" + rowForHRIPolicy["CashFlowAmou"] + ",InstallmentNo=" + installmentNo + ",CashflowDate=" + drRow["DueDate"];
-                                    drRow["OtherInfo"] = dr["OtherInfo"];
+                                    // Each cash flow carries the policy's text and its own entry.
+                                    drRow["OtherInfo"] = dr["OtherInfo"] + ",CashFlowAmount=" + rowForHRIPolicy["CashFlowAmou"] + ",InstallmentNo=" + installmentNo + ",CashflowDate=" + drRow["DueDate"];
                                     drRow["EventType"] = dr["InsuShorName"] + "-" + drRow["Event"];
                                     portFolioCashFlowEventTable.Rows.Add(drRow);
                                 }
@@ -1306,10 +1303,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             }
                             if (startDate <= toDate)
                             {
-                                // A date that equals the maturity date is not added as an
-                                // instalment. The cash-flow methods report that date as a
+                                // A date on or after the maturity date is not added as an
+                                // instalment. The cash-flow methods report the maturity date as a
                                 // maturity.
-                                if (Convert.ToDateTime(tableRow["MatuDate"]) != startDate)
+                                if (Convert.ToDateTime(tableRow["MatuDate"]) > startDate)
                                 {
                                     portFolioEventTable.Rows.Add(newDr);
                                 }
@@ -2967,7 +2964,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         newDr["GrouName"] = tablerow["GrouName"];
                                         newDr["GrouID"] = tablerow["GrouID"];
                                         newDr["ScheCode"] = tablerow["ScheCode"];
-                                        newDr["Event"] = "Maurity";
+                                        newDr["Event"] = "Maturity";
                                         newDr["DueDate"] = statTodate;
                                         newDr["InvestmentType"] = tablerow["InvType"];
                                         newDr["MembName"] = tablerow["MembName"];

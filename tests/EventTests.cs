@@ -11,6 +11,7 @@ namespace Backend.Tests
     public class EventTests : DalTest
     {
         private const string EventColumns = "RecoID,MembID,MembInde,GrouID,GrouName,ScheCode,DueDate,InvestmentType,Investor,RefNumber,Event,EventType,Amount,Remarks,OtherInfo,Area,ConsAddr,DefaMobi,BusiEmai,DefaLandLine,GrouCode";
+        private const string DepositColumns = "MembID,MembInde,GrouID,GrouName,ScheCode,DepoFreq,OpenDate,opendate,MatuDate,InvestmentType,InvType,Event,Investor,RefNumber,Area,ConsAddr,DefaMobi,BusiEmai,DefaLandLine,GrouCode,OtherInfo,Remarks,Amount,TotalInstallments,MatuAmou";
 
         private void SeedNoEvents()
         {
@@ -40,11 +41,22 @@ namespace Backend.Tests
             Database.Seed("sp_CashFlowEventListData", Table(EventColumns + ",InvType",
                 1, 12, "A", 1, "Group", 3, new DateTime(2025, 3, 1), "x", "Asha", "FD-9", "Maturity", "FD-Maturity", 50000.0, "", "", "", "", "", "", "", "", "FD"));
             // a monthly RD opened in November: its January to March instalments fall in the period
-            Database.Seed("spRDEventList", Table("MembID,MembInde,GrouID,GrouName,ScheCode,DepoFreq,OpenDate,opendate,MatuDate,InvestmentType,InvType,Event,Investor,RefNumber,Area,ConsAddr,DefaMobi,BusiEmai,DefaLandLine,GrouCode,OtherInfo,Remarks,Amount,TotalInstallments,MatuAmou",
+            Database.Seed("spRDEventList", Table(DepositColumns,
                 12, "A", 1, "Group", 7, "M", new DateTime(2024, 11, 5), new DateTime(2024, 11, 5), new DateTime(2025, 11, 5), "RD", "RD", "Installment", "Asha", "RD-1", "", "", "", "", "", "", "", "", 1000.0, 12, 12800.0));
             DataTable table = EventsInTheQuarter();
             Assert.Equal(new[] { "Installment ", "Installment ", "Interest", "Installment ", "Maturity" }, table.Rows.Cast<DataRow>().Select(r => (string)r["Event"]));
             Assert.Equal(new DateTime(2025, 1, 5), table.Rows[0]["DueDate"]);
+        }
+
+        [Fact]
+        public void PortfolioEventReportEndsRecurringInstalmentsAtMaturity()
+        {
+            SeedNoEvents();
+            // a monthly RD opened 5 December 2024 that matures on 20 February 2025
+            Database.Seed("spRDEventList", Table(DepositColumns,
+                12, "A", 1, "Group", 7, "M", new DateTime(2024, 12, 5), new DateTime(2024, 12, 5), new DateTime(2025, 2, 20), "RD", "RD", "Installment", "Asha", "RD-2", "", "", "", "", "", "", "", "", 1000.0, 3, 3050.0));
+            DateTime[] instalments = { new DateTime(2025, 1, 5), new DateTime(2025, 2, 5) };
+            Assert.Equal(instalments, EventsInTheQuarter().Select("Event = 'Installment '").Select(r => (DateTime)r["DueDate"]));
         }
 
         [Fact]
@@ -55,10 +67,15 @@ namespace Backend.Tests
                 + "ConsAddr,DefaMobi,BusiEmai,DefaLandLine,GrouCode,InsuShorName,AnnuStartDate,MiniAnnuEndDate,AnnuMode,AnnuAmou",
                 8, new DateTime(2025, 2, 1), 1, "Y", "Yearly", "", 12, "A", 1, "Group", 5, "Life", "Asha", "", "P-1", "https://pay", 2000.0, "", 100000, "", "", "", "", "", "LIC", null, null, null, null), Table("ProdID,ProdGrouID"));
             Database.Seed("spLifePremiumScheduleGet", Table("DueDate,InstPrem", new DateTime(2025, 2, 1), 2400.0, new DateTime(2026, 2, 1), 2400.0));
-            Database.Seed("spPolicyCashFlowGet", Table("CashFlowDate,CashFlowDesc,CashFlowAmou"));
+            Database.Seed("spPolicyCashFlowGet", Table("CashFlowDate,CashFlowDesc,CashFlowAmou", new DateTime(2025, 2, 15), "SB", 5000.0, new DateTime(2025, 3, 15), "SB", 6000.0));
 
-            DataRow premium = EventsInTheQuarter().Rows.Cast<DataRow>().Single();
+            DataTable events = EventsInTheQuarter();
+            DataRow premium = events.Select("Event = 'Premium'").Single();
             Assert.Equal(new object[] { "Premium", 2400.0, "https://pay", "Yearly", 2000.0 }, new[] { premium["Event"], premium["Amount"], premium["PayURL"], premium["PaymMode"], premium["BasicPrem"] });
+            // each survival benefit carries its own amount and number only
+            DataRow[] benefits = events.Select("Event = 'SB'", "DueDate");
+            Assert.Equal(new[] { 1, 1 }, benefits.Select(r => ((string)r["OtherInfo"]).Split(new[] { "CashFlowAmount=" }, StringSplitOptions.None).Length - 1));
+            Assert.Contains(",CashFlowAmount=6000,InstallmentNo=2,", (string)benefits[1]["OtherInfo"]);
         }
 
         [Fact]
