@@ -100,7 +100,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void FixedTermReportCountsDailyInstalmentsAtBothEnds()
+        public void FixedTermReportCountsDailyInstalmentsAtBothEndsAndFrequenciesInAnyCase()
         {
             // a monthly RD written in lower case, paid January to March: three instalments;
             // a daily RD of 100 paid 1 to 5 March: five, whatever the times of day
