@@ -107,7 +107,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             dr["GroupXirr"] = GetXIRRFund(0, prevGroupId, 0, groupMarketValue, lastWithdrawalDate);
                             GroupWiseXirr = Convert.ToDouble(dr["GroupXirr"]);
                             // Same sum as groupMarketValue, kept apart for the absolute return.
-                            grpMarValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
+                            grpMarValue = groupMarketValue;
                             grpSellingValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(SellingPrice)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             grpCostValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(CostPrice)", "GrouID=" + Convert.ToInt32(dr["GrouID"])));
                             //--Group Absolute --
@@ -131,7 +131,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             //--MembXIRR--
                             dr["MembXirr"] = GetXIRRFund(prevAgentId, 0, 0, agentMarketValue, lastWithdrawalDate);
                             AgentWiseXirr = Convert.ToDouble(dr["MembXirr"]);
-                            membMarValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
+                            membMarValue = agentMarketValue;
                             membSellingValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(SellingPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             membCostValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(CostPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             //--Memb Absolute --

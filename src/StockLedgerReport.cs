@@ -117,7 +117,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 strtGrpXirrVal = Convert.ToDouble(dr["GroupXirr"]);
                                 // Current market value of the group, used as the value held in the
                                 // absolute-return formula.
-                                groupWiseBroughtAmount = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
+                                groupWiseBroughtAmount = grpMarketValue;
                                 grpSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
@@ -138,7 +138,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                                 // Despite the name, this is the member's summed market value, used
                                 // as the value held.
-                                groupWiseSoldAmount = dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()) == DBNull.Value ? 0 : Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
+                                groupWiseSoldAmount = memMarketValue;
                                 memSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 memBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 // For example, value 1200, sold 300, bought 1000 gives ((1200 +
