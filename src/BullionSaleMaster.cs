@@ -29,11 +29,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public System.Data.DataSet GetDetailData(object primaryKey)
         {
-            BullionSale bullImportProcessDAL = null;
+            BullionSale bullionSale = null;
             try
             {
-                bullImportProcessDAL = new BullionSale(dataLib);
-                return bullImportProcessDAL.GetDetailData(primaryKey);
+                bullionSale = new BullionSale(dataLib);
+                return bullionSale.GetDetailData(primaryKey);
 
             }
             catch
@@ -44,11 +44,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public System.Data.DataRow GetMasterRow(object primaryKey)
         {
-            BullionSale bullImportProcessDAL = null;
+            BullionSale bullionSale = null;
             try
             {
-                bullImportProcessDAL = new BullionSale(dataLib);
-                return bullImportProcessDAL.GetMasterRow(primaryKey);
+                bullionSale = new BullionSale(dataLib);
+                return bullionSale.GetMasterRow(primaryKey);
 
             }
             catch
@@ -59,12 +59,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public bool SaveMasterDetail(System.Data.DataRow masterRow, System.Data.DataSet detailData)
         {
-            BullionSale bullImportProcessDAL = null;
+            BullionSale bullionSale = null;
             
             try
             {
-                bullImportProcessDAL = new BullionSale(dataLib);
-                return bullImportProcessDAL.SaveMasterDetail(masterRow, detailData);
+                bullionSale = new BullionSale(dataLib);
+                return bullionSale.SaveMasterDetail(masterRow, detailData);
             }
 
             catch

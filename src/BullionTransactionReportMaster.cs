@@ -24,8 +24,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-               BullionTransactionReport agentIncentiveDAL = new BullionTransactionReport(dataLibrary);
-               return agentIncentiveDAL.ProcessReportData(processParameters);
+               BullionTransactionReport bullionTransactionReport = new BullionTransactionReport(dataLibrary);
+               return bullionTransactionReport.ProcessReportData(processParameters);
             }
             catch
             {

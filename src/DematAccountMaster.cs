@@ -21,11 +21,11 @@ using System.Data.SqlClient;
         /// </summary>
         public DataRow GetMasterRow(object primaryKey)
         {
-            DematAccount commonSp = null;
+            DematAccount dematAccount = null;
             try
             {
-                commonSp = new DematAccount(dataLib);
-                return commonSp.GetMasterRow(primaryKey);
+                dematAccount = new DematAccount(dataLib);
+                return dematAccount.GetMasterRow(primaryKey);
             }
             catch
             {
@@ -38,11 +38,11 @@ using System.Data.SqlClient;
         /// </summary>
         public bool SaveMaster(DataRow masterRow)
         {
-            DematAccount commonSp = null;
+            DematAccount dematAccount = null;
             try
             {
-                commonSp = new DematAccount(dataLib);
-                return commonSp.SaveMaster(masterRow);
+                dematAccount = new DematAccount(dataLib);
+                return dematAccount.SaveMaster(masterRow);
             }
             catch
             {

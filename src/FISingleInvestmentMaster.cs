@@ -83,11 +83,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         public DataRow GetFISingleInvestmentRate(int scheCode, DateTime investmentDate)
         {
-            FISingleInvestment commonSp = null;
+            FISingleInvestment fiSingleInvestment = null;
             try
             {
-                commonSp = new FISingleInvestment(dataLib);
-                return commonSp.GetFISingleInvestmentRate(scheCode, investmentDate);
+                fiSingleInvestment = new FISingleInvestment(dataLib);
+                return fiSingleInvestment.GetFISingleInvestmentRate(scheCode, investmentDate);
             }
             catch
             {

@@ -19,13 +19,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 		#region Constructor
 		public FixedTermMaster(Bralerio.Shared.DataAccess.DataLib dataLibrary)
 		{
-			FixedTerm loAtomicDAL = null;
+			FixedTerm loFixedTerm = null;
 
 			this.dataLib = dataLibrary;
 
-			if (loAtomicDAL == null)
+			if (loFixedTerm == null)
 			{
-				loAtomicDAL = new FixedTerm(dataLibrary);
+				loFixedTerm = new FixedTerm(dataLibrary);
 			}
 		}
 		#endregion Constructor

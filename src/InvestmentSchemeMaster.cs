@@ -30,23 +30,23 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             // This local is dropped when the constructor returns, so each operation below creates
             // its own InvestmentScheme.
-            InvestmentScheme te = null;
+            InvestmentScheme investmentScheme = null;
             dataLib = dataLibrary;
-            if (te == null)
+            if (investmentScheme == null)
             {
-                te = new InvestmentScheme(dataLibrary);
+                investmentScheme = new InvestmentScheme(dataLibrary);
             }
         }
 
         public bool DeleteMasterDetail(object primaryKey)
         {
-            InvestmentScheme te = null;
+            InvestmentScheme investmentScheme = null;
             try
             {
                 // A new worker per call keeps its parameter field from being shared between calls
                 // on this instance.
-                te = new InvestmentScheme(dataLib);
-                return te.DeleteMasterDetail(primaryKey);
+                investmentScheme = new InvestmentScheme(dataLib);
+                return investmentScheme.DeleteMasterDetail(primaryKey);
             }
             catch
             {
@@ -66,11 +66,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public bool SaveMasterDetail(DataRow masterRow, DataSet ds)
         {
-            InvestmentScheme im = null;
+            InvestmentScheme investmentScheme = null;
             try
             {
-                im = new InvestmentScheme(dataLib);
-                return im.SaveMasterDetail(masterRow, ds);
+                investmentScheme = new InvestmentScheme(dataLib);
+                return investmentScheme.SaveMasterDetail(masterRow, ds);
             }
             catch
             {
@@ -107,11 +107,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         public DataRow GetMasterRow(object primaryKey)
         {
-            InvestmentScheme im = null;
+            InvestmentScheme investmentScheme = null;
             try
             {
-                im = new InvestmentScheme(dataLib);
-                return im.GetMasterRow(primaryKey);
+                investmentScheme = new InvestmentScheme(dataLib);
+                return investmentScheme.GetMasterRow(primaryKey);
             }
             catch
             {

@@ -70,12 +70,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public DataSet GetDetailsData(Shared.Report.ProcessParameters parameters)
         {
-            PPFTransaction pFFTrans = null;
+            PPFTransaction ppfTrans = null;
             try
             {
-                pFFTrans = new PPFTransaction(dataLib);
+                ppfTrans = new PPFTransaction(dataLib);
 
-                return pFFTrans.GetDetailsData(parameters);
+                return ppfTrans.GetDetailsData(parameters);
             }
             catch
             {
@@ -87,8 +87,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransaction pFFTrans = new PPFTransaction(dataLib);
-                return pFFTrans.DeleteMasterDetail(primaryKey);
+                PPFTransaction ppfTrans = new PPFTransaction(dataLib);
+                return ppfTrans.DeleteMasterDetail(primaryKey);
             }
             catch
             {
@@ -100,8 +100,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransaction pFFTrans = new PPFTransaction(dataLib);
-                return pFFTrans.GetDetailData(primaryKey);
+                PPFTransaction ppfTrans = new PPFTransaction(dataLib);
+                return ppfTrans.GetDetailData(primaryKey);
             }
             catch
             {
@@ -113,8 +113,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransaction pFFTrans = new PPFTransaction(dataLib);
-                return pFFTrans.SaveMasterDetail(masterRow, detailData);
+                PPFTransaction ppfTrans = new PPFTransaction(dataLib);
+                return ppfTrans.SaveMasterDetail(masterRow, detailData);
             }
             catch
             {
@@ -129,8 +129,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransaction pFFTrans = new PPFTransaction(dataLib);
-                return pFFTrans.ValidateMasterDetail(masterDetail);
+                PPFTransaction ppfTrans = new PPFTransaction(dataLib);
+                return ppfTrans.ValidateMasterDetail(masterDetail);
             }
             catch
             {

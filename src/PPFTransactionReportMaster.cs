@@ -28,8 +28,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransactionReport pFFTransRPT = new PPFTransactionReport(dataLibrary);
-                return pFFTransRPT.GetPPFTransaction(parameters);
+                PPFTransactionReport ppfTransactionReport = new PPFTransactionReport(dataLibrary);
+                return ppfTransactionReport.GetPPFTransaction(parameters);
             }
             catch
             {
@@ -44,8 +44,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransactionReport pFFTransRPT = new PPFTransactionReport(dataLibrary);
-                return pFFTransRPT.GetPPFDetailTrans(parameters);
+                PPFTransactionReport ppfTransactionReport = new PPFTransactionReport(dataLibrary);
+                return ppfTransactionReport.GetPPFDetailTrans(parameters);
             }
             catch
             {
@@ -62,8 +62,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             try
             {
-                PPFTransactionReport pFFTransRPT = new PPFTransactionReport(dataLibrary);
-                return pFFTransRPT.ProcessData(parameters);
+                PPFTransactionReport ppfTransactionReport = new PPFTransactionReport(dataLibrary);
+                return ppfTransactionReport.ProcessData(parameters);
             }
             catch
             {
