@@ -43,7 +43,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             DBParameters dbParameters = null;
             try
             {
-                Type myType = primaryKey.GetType();
                 // The key must be a DBParameters whose first item holds an int scheme id; any
                 // other type fails the cast with InvalidCastException.
                 dbParameters = (DBParameters)primaryKey;

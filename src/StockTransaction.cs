@@ -38,7 +38,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal DataRow GetMasterRow(object primaryKey)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             string lstrDBName = string.Empty;
             DBParameters primaryKeys = null;
             DataTable loMasterTempTable = null;
@@ -48,12 +48,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 primaryKeys = (DBParameters)primaryKey;
                 if (primaryKeys.Count > 1)
                 {
-                    sqlParams2 = new IDbDataParameter[3];
-                    sqlParams2[0] = dataLibrary.CreateParameter("@trantypeID", DbType.Int32, primaryKeys.Item("TranTypeID").Value);
-                    sqlParams2[1] = dataLibrary.CreateParameter("@MembID", DbType.Int32, primaryKeys.Item("MembID").Value);
-                    sqlParams2[2] = dataLibrary.CreateParameter("@DematAccoID", DbType.Int32, primaryKeys.Item("DematAccoID").Value);
+                    sqlParams = new IDbDataParameter[3];
+                    sqlParams[0] = dataLibrary.CreateParameter("@trantypeID", DbType.Int32, primaryKeys.Item("TranTypeID").Value);
+                    sqlParams[1] = dataLibrary.CreateParameter("@MembID", DbType.Int32, primaryKeys.Item("MembID").Value);
+                    sqlParams[2] = dataLibrary.CreateParameter("@DematAccoID", DbType.Int32, primaryKeys.Item("DematAccoID").Value);
                     lstrDBName = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionType";
-                    loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrDBName, sqlParams2).Tables[0];
+                    loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrDBName, sqlParams).Tables[0];
 
                     if (!(loMasterTempTable.Rows.Count > 0))
                         loMasterRow = loMasterTempTable.NewRow();
@@ -62,10 +62,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 }
                 else
                 {
-                    sqlParams2 = new IDbDataParameter[1];
-                    sqlParams2[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
+                    sqlParams = new IDbDataParameter[1];
+                    sqlParams[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
                     lstrDBName = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionGet";
-                    loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrDBName, sqlParams2).Tables[0];
+                    loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrDBName, sqlParams).Tables[0];
 
                     if (!(loMasterTempTable.Rows.Count > 0))
                         loMasterRow = loMasterTempTable.NewRow();
@@ -86,7 +86,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal Boolean SaveMaster(DataRow masterRow)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             Boolean lblnIsNew = false;
             string lstrCmdText = "";
             int iTranID = 0;
@@ -101,32 +101,32 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     iTranID = Convert.ToInt32(masterRow["TranID"]);
 
 
-                sqlParams2 = new IDbDataParameter[18];
+                sqlParams = new IDbDataParameter[18];
                 lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionSave";
-                sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
-                sqlParams2[1] = dataLibrary.CreateParameter("@brokID", DbType.Int32, masterRow["BrokID"]);
-                sqlParams2[2] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
-                sqlParams2[3] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
-                sqlParams2[4] = dataLibrary.CreateParameter("@tranDate", DbType.DateTime, masterRow["TranDate"]);
-                sqlParams2[5] = dataLibrary.CreateParameter("@tranTypeID", DbType.Int32, masterRow["TranTypeID"]);
-                sqlParams2[6] = dataLibrary.CreateParameter("@qty", DbType.Int32, masterRow["Qty"]);
-                sqlParams2[7] = dataLibrary.CreateParameter("@closBalaQty", DbType.Int32, masterRow["ClosBalaQty"]);
-                sqlParams2[8] = dataLibrary.CreateParameter("@price", DbType.Double, masterRow["Price"]);
-                sqlParams2[9] = dataLibrary.CreateParameter("@amount", DbType.Double, masterRow["Amount"]);
-                sqlParams2[10] = dataLibrary.CreateParameter("@sTT", DbType.Decimal, (masterRow["STT"] == DBNull.Value) ? 0 : masterRow["STT"]);
-                sqlParams2[11] = dataLibrary.CreateParameter("@brokerage", DbType.Double, (masterRow["Brokerage"] == DBNull.Value) ? 0 : masterRow["Brokerage"]);
-                sqlParams2[12] = dataLibrary.CreateParameter("@nettAmount", DbType.Double, masterRow["NettAmount"]);
-                sqlParams2[13] = dataLibrary.CreateParameter("@shorRema", DbType.String, masterRow["ShorRema"]);
-                sqlParams2[14] = dataLibrary.CreateParameter("@modiBy", DbType.Int32, masterRow["ModiBy"]);
-                sqlParams2[15] = dataLibrary.CreateParameter("@bankAccoID", DbType.Int32, masterRow["BankAccoID"]);
-                sqlParams2[16] = dataLibrary.CreateParameter("@BrokerName", DbType.String, masterRow["BrokerName"]);
-                sqlParams2[17] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iTranID);
-                sqlParams2[17].Direction = ParameterDirection.InputOutput;
-                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                sqlParams[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
+                sqlParams[1] = dataLibrary.CreateParameter("@brokID", DbType.Int32, masterRow["BrokID"]);
+                sqlParams[2] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
+                sqlParams[3] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
+                sqlParams[4] = dataLibrary.CreateParameter("@tranDate", DbType.DateTime, masterRow["TranDate"]);
+                sqlParams[5] = dataLibrary.CreateParameter("@tranTypeID", DbType.Int32, masterRow["TranTypeID"]);
+                sqlParams[6] = dataLibrary.CreateParameter("@qty", DbType.Int32, masterRow["Qty"]);
+                sqlParams[7] = dataLibrary.CreateParameter("@closBalaQty", DbType.Int32, masterRow["ClosBalaQty"]);
+                sqlParams[8] = dataLibrary.CreateParameter("@price", DbType.Double, masterRow["Price"]);
+                sqlParams[9] = dataLibrary.CreateParameter("@amount", DbType.Double, masterRow["Amount"]);
+                sqlParams[10] = dataLibrary.CreateParameter("@sTT", DbType.Decimal, (masterRow["STT"] == DBNull.Value) ? 0 : masterRow["STT"]);
+                sqlParams[11] = dataLibrary.CreateParameter("@brokerage", DbType.Double, (masterRow["Brokerage"] == DBNull.Value) ? 0 : masterRow["Brokerage"]);
+                sqlParams[12] = dataLibrary.CreateParameter("@nettAmount", DbType.Double, masterRow["NettAmount"]);
+                sqlParams[13] = dataLibrary.CreateParameter("@shorRema", DbType.String, masterRow["ShorRema"]);
+                sqlParams[14] = dataLibrary.CreateParameter("@modiBy", DbType.Int32, masterRow["ModiBy"]);
+                sqlParams[15] = dataLibrary.CreateParameter("@bankAccoID", DbType.Int32, masterRow["BankAccoID"]);
+                sqlParams[16] = dataLibrary.CreateParameter("@BrokerName", DbType.String, masterRow["BrokerName"]);
+                sqlParams[17] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iTranID);
+                sqlParams[17].Direction = ParameterDirection.InputOutput;
+                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
                 UpdateSTTTran(masterRow);
                 if (lblnIsNew)
                 {
-                        masterRow["TranID"] = Convert.ToInt32(sqlParams2[17].Value);
+                        masterRow["TranID"] = Convert.ToInt32(sqlParams[17].Value);
                 }
                 return true;
             }
@@ -140,7 +140,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             finally
             {
-                sqlParams2 = null;
+                sqlParams = null;
             }
         }
 
@@ -148,7 +148,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal Boolean DeleteMaster(object primaryKey)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             string strCmdText = "";
             DBParameters primaryKeys = null;
             DataTable loMasterTempTable = null;
@@ -156,19 +156,18 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             try
             {
-                Type typ = primaryKey.GetType();
                 primaryKeys = (DBParameters)primaryKey;
-                sqlParams2 = new IDbDataParameter[1];
-                sqlParams2[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
+                sqlParams = new IDbDataParameter[1];
+                sqlParams[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
                 strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetTransRow";
-                loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams2).Tables[0];
+                loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams).Tables[0];
                 loMasterRow = loMasterTempTable.Rows[0];
                 loMasterRow["RowStatus"] = 3;
 
                 if (ValidateMaster(loMasterRow))
                 {
                     strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionDelete";
-                    dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, strCmdText, sqlParams2);
+                    dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, strCmdText, sqlParams);
                     UpdateSTTTran(loMasterRow);
                     return true;
                 }
@@ -187,14 +186,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             finally
             {
-                sqlParams2 = null;
+                sqlParams = null;
             }
         }
 
 
         internal bool ValidateMaster(DataRow masterRow)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             DataTable loTempTable = null;
             int lintTempTotQty = 0;
             string lstrCmdText = "";
@@ -213,12 +212,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 }
                 else
                 {
-                    sqlParams2 = new IDbDataParameter[3];
-                    sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterRow["DemaAccoID"]);
-                    sqlParams2[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
-                    sqlParams2[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
+                    sqlParams = new IDbDataParameter[3];
+                    sqlParams[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterRow["DemaAccoID"]);
+                    sqlParams[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
+                    sqlParams[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
                     lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetAllTran";
-                    loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams2).Tables[0];
+                    loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams).Tables[0];
                     lintTempTotQty = 0;
 
                     if (masterRow["TranID"].ToString() != "0" && masterRow["RowStatus"].ToString() == "2")
@@ -285,19 +284,19 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal bool ValidateTransDate(DataRow masterRow)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             DataView loView;
             DataTable loTempTable = null;
             string lstrCmdText = "";
             bool lblnIfSucc = true;
             try
             {
-                sqlParams2 = new IDbDataParameter[3];
-                sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterRow["DemaAccoID"]);
-                sqlParams2[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
-                sqlParams2[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
+                sqlParams = new IDbDataParameter[3];
+                sqlParams[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterRow["DemaAccoID"]);
+                sqlParams[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
+                sqlParams[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
                 lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetAllTran";
-                loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams2).Tables[0];
+                loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams).Tables[0];
                 if (loTempTable.Rows.Count > 0)
                 {
                     loView = loTempTable.DefaultView;
@@ -330,7 +329,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal void UpdateSTTTran(DataRow masterRow)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             string lstrCmdText = "";
             int iTranID = 0;
             try
@@ -342,12 +341,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 else
                     iTranID = Convert.ToInt32(masterRow["TranID"]);
 
-                sqlParams2 = new IDbDataParameter[3];
-                sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
-                sqlParams2[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
-                sqlParams2[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
+                sqlParams = new IDbDataParameter[3];
+                sqlParams[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
+                sqlParams[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
+                sqlParams[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
                 lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTClosingBalanceUpdate";
-                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
             }
             catch (SqlException sqlexc)
             {
@@ -369,7 +368,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal Boolean DeleteMasterDetail(object primaryKey)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             string strCmdText = "";
             DBParameters primaryKeys = null;
             DataTable loMasterDetaTempTable = null;
@@ -377,19 +376,18 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             try
             {
-                Type typ = primaryKey.GetType();
                 primaryKeys = (DBParameters)primaryKey;
-                sqlParams2 = new IDbDataParameter[1];
-                sqlParams2[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
+                sqlParams = new IDbDataParameter[1];
+                sqlParams[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, (int)primaryKeys.Item(0).Value);
                 strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetTransRow";
-                loMasterDetaTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams2).Tables[0];
+                loMasterDetaTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams).Tables[0];
                 loMasterDetaRow = loMasterDetaTempTable.Rows[0];
                 loMasterDetaRow["RowStatus"] = 3;
 
                 if (ValidateMaster(loMasterDetaRow))
                 {
                     strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionDelete";
-                    dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, strCmdText, sqlParams2);
+                    dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, strCmdText, sqlParams);
                     UpdateSTTTran(loMasterDetaRow);
                     return true;
                 }
@@ -408,7 +406,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             finally
             {
-                sqlParams2 = null;
+                sqlParams = null;
             }
         }
 
@@ -422,19 +420,19 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             string cmdText = "";
             int iPolicyID = 0;
             DBParameters primaryKeys = null;
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             try
             {
                 loDataSet = new DataSet();
                 
-                sqlParams2 = new IDbDataParameter[1];
+                sqlParams = new IDbDataParameter[1];
                 primaryKeys = (DBParameters)primaryKey;
                 if (primaryKey != null)
                     iPolicyID = Convert.ToInt32(primaryKeys.Item(0).Value);
 
-                sqlParams2[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iPolicyID);
+                sqlParams[0] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iPolicyID);
                 cmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTranDocuDetaGet";
-                loDetailTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, cmdText, sqlParams2).Tables[0];
+                loDetailTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, cmdText, sqlParams).Tables[0];
                 loDetailTempTable.TableName = "DocumentTable";
                 DataTable ldt = loDetailTempTable.Copy();
                 loDataSet.Tables.Add(ldt);
@@ -452,7 +450,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal bool SaveMasterDetail(DataRow masterRow, DataSet detailData)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             Boolean lblnIsNew = false;
             string lstrCmdText = "";
             int iTranID = 0;
@@ -477,32 +475,32 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     iTranID = Convert.ToInt32(masterRow["TranID"]);
 
 
-                sqlParams2 = new IDbDataParameter[18];
+                sqlParams = new IDbDataParameter[18];
                 lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTransactionSave";
-                sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
-                sqlParams2[1] = dataLibrary.CreateParameter("@brokID", DbType.Int32, masterRow["BrokID"]);
-                sqlParams2[2] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
-                sqlParams2[3] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
-                sqlParams2[4] = dataLibrary.CreateParameter("@tranDate", DbType.DateTime, masterRow["TranDate"]);
-                sqlParams2[5] = dataLibrary.CreateParameter("@tranTypeID", DbType.Int32, masterRow["TranTypeID"]);
-                sqlParams2[6] = dataLibrary.CreateParameter("@qty", DbType.Int32, masterRow["Qty"]);
-                sqlParams2[7] = dataLibrary.CreateParameter("@closBalaQty", DbType.Int32, masterRow["ClosBalaQty"]);
-                sqlParams2[8] = dataLibrary.CreateParameter("@price", DbType.Double, masterRow["Price"]);
-                sqlParams2[9] = dataLibrary.CreateParameter("@amount", DbType.Double, masterRow["Amount"]);
-                sqlParams2[10] = dataLibrary.CreateParameter("@sTT", DbType.Decimal, (masterRow["STT"] == DBNull.Value) ? 0 : masterRow["STT"]);
-                sqlParams2[11] = dataLibrary.CreateParameter("@brokerage", DbType.Double, (masterRow["Brokerage"] == DBNull.Value) ? 0 : masterRow["Brokerage"]);
-                sqlParams2[12] = dataLibrary.CreateParameter("@nettAmount", DbType.Double, masterRow["NettAmount"]);
-                sqlParams2[13] = dataLibrary.CreateParameter("@shorRema", DbType.String, masterRow["ShorRema"]);
-                sqlParams2[14] = dataLibrary.CreateParameter("@modiBy", DbType.Int32, masterRow["ModiBy"]);
-                sqlParams2[15] = dataLibrary.CreateParameter("@bankAccoID", DbType.Int32, masterRow["BankAccoID"]);
-                sqlParams2[16] = dataLibrary.CreateParameter("@BrokerName", DbType.String, masterRow["BrokerName"]);
-                sqlParams2[17] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iTranID);
-                sqlParams2[17].Direction = ParameterDirection.InputOutput;
-                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                sqlParams[0] = dataLibrary.CreateParameter("@demaAccoID", DbType.Int32, masterRow["DemaAccoID"]);
+                sqlParams[1] = dataLibrary.CreateParameter("@brokID", DbType.Int32, masterRow["BrokID"]);
+                sqlParams[2] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterRow["ScriID"]);
+                sqlParams[3] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterRow["ExchID"]);
+                sqlParams[4] = dataLibrary.CreateParameter("@tranDate", DbType.DateTime, masterRow["TranDate"]);
+                sqlParams[5] = dataLibrary.CreateParameter("@tranTypeID", DbType.Int32, masterRow["TranTypeID"]);
+                sqlParams[6] = dataLibrary.CreateParameter("@qty", DbType.Int32, masterRow["Qty"]);
+                sqlParams[7] = dataLibrary.CreateParameter("@closBalaQty", DbType.Int32, masterRow["ClosBalaQty"]);
+                sqlParams[8] = dataLibrary.CreateParameter("@price", DbType.Double, masterRow["Price"]);
+                sqlParams[9] = dataLibrary.CreateParameter("@amount", DbType.Double, masterRow["Amount"]);
+                sqlParams[10] = dataLibrary.CreateParameter("@sTT", DbType.Decimal, (masterRow["STT"] == DBNull.Value) ? 0 : masterRow["STT"]);
+                sqlParams[11] = dataLibrary.CreateParameter("@brokerage", DbType.Double, (masterRow["Brokerage"] == DBNull.Value) ? 0 : masterRow["Brokerage"]);
+                sqlParams[12] = dataLibrary.CreateParameter("@nettAmount", DbType.Double, masterRow["NettAmount"]);
+                sqlParams[13] = dataLibrary.CreateParameter("@shorRema", DbType.String, masterRow["ShorRema"]);
+                sqlParams[14] = dataLibrary.CreateParameter("@modiBy", DbType.Int32, masterRow["ModiBy"]);
+                sqlParams[15] = dataLibrary.CreateParameter("@bankAccoID", DbType.Int32, masterRow["BankAccoID"]);
+                sqlParams[16] = dataLibrary.CreateParameter("@BrokerName", DbType.String, masterRow["BrokerName"]);
+                sqlParams[17] = dataLibrary.CreateParameter("@tranID", DbType.Int32, iTranID);
+                sqlParams[17].Direction = ParameterDirection.InputOutput;
+                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
                 UpdateSTTTran(masterRow);
                 if (lblnIsNew)
                 {
-                        masterRow["TranID"] = Convert.ToInt32(sqlParams2[17].Value);
+                        masterRow["TranID"] = Convert.ToInt32(sqlParams[17].Value);
                 }
                 if (detailData.Tables.Count > 0)
                 {
@@ -523,32 +521,32 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                             lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTranDocuMastSave";
 
-                            sqlParams2 = new IDbDataParameter[11];
-                            sqlParams2[0] = dataLibrary.CreateParameter("@DocuDate", DbType.DateTime, dtRow["DocuDate"]);
-                            sqlParams2[1] = dataLibrary.CreateParameter("@RefeNumb", DbType.String, dtRow["RefeNumb"]);
-                            sqlParams2[2] = dataLibrary.CreateParameter("@DocuDesc", DbType.String, dtRow["DocuDesc"]);
-                            sqlParams2[3] = dataLibrary.CreateParameter("@Document", DbType.String, dtRow["Document"]);
-                            sqlParams2[4] = dataLibrary.CreateParameter("@DocuPath", DbType.String, strFileName);
-                            sqlParams2[5] = dataLibrary.CreateParameter("@MainFolderID", DbType.String, dtRow["MainFolderID"]);
-                            sqlParams2[6] = dataLibrary.CreateParameter("@ParentFolderID", DbType.String, dtRow["ParentFolderID"]);
-                            sqlParams2[7] = dataLibrary.CreateParameter("@FileID", DbType.String, dtRow["FileID"]);
-                            sqlParams2[8] = dataLibrary.CreateParameter("@ModiBy", DbType.Int16, dtRow["ModiBy"]);
-                            sqlParams2[9] = dataLibrary.CreateParameter("@MembID", DbType.Int32, lintMembID);
-                            sqlParams2[10] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
-                            sqlParams2[10].Direction = ParameterDirection.InputOutput;
-                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
-                            lintDocuID = Convert.ToInt32(sqlParams2[10].Value);
+                            sqlParams = new IDbDataParameter[11];
+                            sqlParams[0] = dataLibrary.CreateParameter("@DocuDate", DbType.DateTime, dtRow["DocuDate"]);
+                            sqlParams[1] = dataLibrary.CreateParameter("@RefeNumb", DbType.String, dtRow["RefeNumb"]);
+                            sqlParams[2] = dataLibrary.CreateParameter("@DocuDesc", DbType.String, dtRow["DocuDesc"]);
+                            sqlParams[3] = dataLibrary.CreateParameter("@Document", DbType.String, dtRow["Document"]);
+                            sqlParams[4] = dataLibrary.CreateParameter("@DocuPath", DbType.String, strFileName);
+                            sqlParams[5] = dataLibrary.CreateParameter("@MainFolderID", DbType.String, dtRow["MainFolderID"]);
+                            sqlParams[6] = dataLibrary.CreateParameter("@ParentFolderID", DbType.String, dtRow["ParentFolderID"]);
+                            sqlParams[7] = dataLibrary.CreateParameter("@FileID", DbType.String, dtRow["FileID"]);
+                            sqlParams[8] = dataLibrary.CreateParameter("@ModiBy", DbType.Int16, dtRow["ModiBy"]);
+                            sqlParams[9] = dataLibrary.CreateParameter("@MembID", DbType.Int32, lintMembID);
+                            sqlParams[10] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
+                            sqlParams[10].Direction = ParameterDirection.InputOutput;
+                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
+                            lintDocuID = Convert.ToInt32(sqlParams[10].Value);
 
                             if (lblnIsNew)
                             {
                                 lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTranDocuMappSave";
 
-                                sqlParams2 = new IDbDataParameter[3];
-                                sqlParams2[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, lintDocuID);
-                                sqlParams2[1] = dataLibrary.CreateParameter("@STTranID", DbType.Int32, iTranID);
-                                sqlParams2[2] = dataLibrary.CreateParameter("@STTranDocuMappID", DbType.Int32, DBNull.Value);
-                                sqlParams2[2].Direction = ParameterDirection.InputOutput;
-                                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                                sqlParams = new IDbDataParameter[3];
+                                sqlParams[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, lintDocuID);
+                                sqlParams[1] = dataLibrary.CreateParameter("@STTranID", DbType.Int32, iTranID);
+                                sqlParams[2] = dataLibrary.CreateParameter("@STTranDocuMappID", DbType.Int32, DBNull.Value);
+                                sqlParams[2].Direction = ParameterDirection.InputOutput;
+                                dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
                             }
                         }
                         else if (Convert.ToInt16(dtRow["RowStatus"]) == 3 && !(dtRow["DocuID"] == DBNull.Value))
@@ -557,15 +555,15 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                             lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTranDocuMastDelete";
 
-                            sqlParams2 = new IDbDataParameter[1];
-                            sqlParams2[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
-                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                            sqlParams = new IDbDataParameter[1];
+                            sqlParams[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
+                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
 
                             lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTTranDocuMappDelete";
 
-                            sqlParams2 = new IDbDataParameter[1];
-                            sqlParams2[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
-                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams2);
+                            sqlParams = new IDbDataParameter[1];
+                            sqlParams[0] = dataLibrary.CreateParameter("@DocuID", DbType.Int32, dtRow["DocuID"]);
+                            dataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, lstrCmdText, sqlParams);
                         }
                     }
                 }
@@ -581,14 +579,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             finally
             {
-                sqlParams2 = null;
+                sqlParams = null;
             }
         }
 
 
         internal bool ValidateMasterDetail(DataRow masterDetail)
         {
-            IDbDataParameter[] sqlParams2 = null;
+            IDbDataParameter[] sqlParams = null;
             DataTable loTempTable = null;
             int lintTempTotQty = 0;
             string lstrCmdText = "";
@@ -607,12 +605,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 }
                 else
                 {
-                    sqlParams2 = new IDbDataParameter[3];
-                    sqlParams2[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterDetail["DemaAccoID"]);
-                    sqlParams2[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterDetail["ScriID"]);
-                    sqlParams2[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterDetail["ExchID"]);
+                    sqlParams = new IDbDataParameter[3];
+                    sqlParams[0] = dataLibrary.CreateParameter("@demaAccoId", DbType.Int32, masterDetail["DemaAccoID"]);
+                    sqlParams[1] = dataLibrary.CreateParameter("@scriID", DbType.Int32, masterDetail["ScriID"]);
+                    sqlParams[2] = dataLibrary.CreateParameter("@exchID", DbType.Int32, masterDetail["ExchID"]);
                     lstrCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetAllTran";
-                    loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams2).Tables[0];
+                    loTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, lstrCmdText, sqlParams).Tables[0];
                     lintTempTotQty = 0;
 
                     if (masterDetail["TranID"].ToString() != "0" && masterDetail["RowStatus"].ToString() == "2")
@@ -685,27 +683,27 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         private string CopyTempFiles(string path, int membID, string poliNumb, bool isDelete)
         {
-            string Drive = string.Empty;
+            string destinationPath = string.Empty;
             string subPath = string.Empty;
-            string str1 = string.Empty;
+            string fileName = string.Empty;
             string strFilePath = string.Empty;
             DirectoryInfo di = null;
             try
             {
                 if ((System.IO.File.Exists(path)))
                 {
-                    Drive = ConfigurationManager.AppSettings["ApplicationFolder"] + "\\Documents\\Customer Docs\\" + Convert.ToString(DBSettings.CommonDBName(dataLibrary.DBInUse) + "_" + membID.ToString()) + "\\" + poliNumb + "\\";
+                    destinationPath = ConfigurationManager.AppSettings["ApplicationFolder"] + "\\Documents\\Customer Docs\\" + Convert.ToString(DBSettings.CommonDBName(dataLibrary.DBInUse) + "_" + membID.ToString()) + "\\" + poliNumb + "\\";
 
-                    di = new DirectoryInfo(Drive);
+                    di = new DirectoryInfo(destinationPath);
                     if (!di.Exists)
                     {
                         di.Create();
                     }
                     di.Refresh();
                     subPath = di.FullName;
-                    str1 = Path.GetFileName(path);
-                    subPath = Path.Combine(subPath, str1);
-                    strFilePath = "\\Documents\\Customer Docs\\" + Convert.ToString(DBSettings.CommonDBName(dataLibrary.DBInUse)) + "_" + membID.ToString() + "\\" + poliNumb + "\\" + str1;
+                    fileName = Path.GetFileName(path);
+                    subPath = Path.Combine(subPath, fileName);
+                    strFilePath = "\\Documents\\Customer Docs\\" + Convert.ToString(DBSettings.CommonDBName(dataLibrary.DBInUse)) + "_" + membID.ToString() + "\\" + poliNumb + "\\" + fileName;
 
                     if (isDelete)
                     {
