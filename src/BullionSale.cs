@@ -104,9 +104,9 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             IDbDataParameter[] iDbParameters = null;
             string procName = string.Empty;
-            DataTable bullionImportTypeTable = null;
+            DataTable bullionTable = null;
             DBParameters keyColumns = null;
-            DataRow bullionImportRow = null;
+            DataRow bullionRow = null;
 
 
             try
@@ -117,19 +117,19 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                 // Get the bullion details
                 procName = DBSettings.CommonDBName(dataLib.DBInUse) + "." + DBSettings.DBObjectOwner + ".spBullionsGet";
-                bullionImportTypeTable = dataLib.ExecuteDataset(CommandType.StoredProcedure, procName, iDbParameters).Tables[0];
-                bullionImportTypeTable.TableName = "BullionType";
+                bullionTable = dataLib.ExecuteDataset(CommandType.StoredProcedure, procName, iDbParameters).Tables[0];
+                bullionTable.TableName = "BullionType";
 
                 // Return the Master row
-                if (bullionImportTypeTable.Rows.Count > 0)
+                if (bullionTable.Rows.Count > 0)
                 {
-                    bullionImportRow = bullionImportTypeTable.Rows[0];
+                    bullionRow = bullionTable.Rows[0];
                 }
                 else
                 {
-                    bullionImportRow = bullionImportTypeTable.NewRow();
+                    bullionRow = bullionTable.NewRow();
                 }
-                return bullionImportRow;
+                return bullionRow;
             }
 
             catch (SqlException sqlErr)

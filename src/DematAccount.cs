@@ -110,7 +110,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         public bool SaveMaster(DataRow masterRow)
         {
-            bool busareanew = false;
+            bool isNew = false;
             string spName = "";
             try
             {
@@ -134,7 +134,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     // the new key through it.
                     iDbParameters[9] = DataLibrary.CreateParameter("@DematAccountID", DbType.Int32, masterRow["DemaAccoID"]);
                     iDbParameters[9].Direction = ParameterDirection.InputOutput;
-                    busareanew = true;
+                    isNew = true;
                 }
                 else
                 //Modify
@@ -153,7 +153,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     iDbParameters[9] = DataLibrary.CreateParameter("@DematAccountID", DbType.Int32, masterRow["DemaAccoID"]);
                 }
                 // Both paths run the same call; only the insert path reads the id back afterwards.
-                if (busareanew == false)
+                if (isNew == false)
                 {
                     //Modify
                     DataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, spName, iDbParameters);
@@ -164,7 +164,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     DataLibrary.ExecuteNonQuery(CommandType.StoredProcedure, spName, iDbParameters);
                     // The key is copied into the row only when the procedure set one, so saving
                     // the same row again updates it instead of inserting a duplicate.
-                    if (busareanew == true && iDbParameters[9].Value != System.DBNull.Value)
+                    if (isNew == true && iDbParameters[9].Value != System.DBNull.Value)
                     {
                         masterRow["DemaAccoID"] = System.Convert.ToInt32(iDbParameters[9].Value);
                     }

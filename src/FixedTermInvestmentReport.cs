@@ -178,7 +178,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 dt.TableName = "fixedIncomeTable";
 
                 DataRow[] dr = dt.Select("ScheCode IN (7,12,17)  OR [InveScheType]='R'");
-                FixedTermCommon gridCommon = new FixedTermCommon();
+                FixedTermCommon ftCommon = new FixedTermCommon();
                 foreach (DataRow drRow in dr)
                 {
                     dwCount = 0;
@@ -222,7 +222,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     {
                         investedDate = dtEnd;
                     }
-                    gridCommon.GetDateDiffrence(Convert.ToString(drRow["DepoFreq"]), Convert.ToDateTime(drRow["Invested On"]), investedDate, ref dwCount);
+                    ftCommon.GetDateDiffrence(Convert.ToString(drRow["DepoFreq"]), Convert.ToDateTime(drRow["Invested On"]), investedDate, ref dwCount);
                     dbCountBalance = dwCount * Convert.ToDouble(drRow["Amount Invested"]);
                     drRow["Amount Invested"] = dbCountBalance;
                 }

@@ -145,7 +145,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             }
             if (dt != null)
             {
-                #region Get Form datatble
+                #region Get Form DataTable
                 if (Convert.ToInt32(parameters.Item("InvestorType").Value) == 1)
                 {
                     dr = dt.Select("[InveScheType]<>'R' OR ScheCode IN(1,2,3,4,5,6,8,9,10,11,18,19)", "MembInde, [Invested On] ASC");

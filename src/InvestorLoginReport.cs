@@ -551,7 +551,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         }
         #endregion
 
-        #region Fuctions
+        #region Functions
 
 
 

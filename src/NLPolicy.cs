@@ -865,7 +865,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         internal DataSet GetNonLifePolicyDetails(ProcessParameters parameters)
         {
-            DataSet pickLivesDs = null;
+            DataSet policyDetailsDs = null;
             string sp_Name = "";
             int poliKey = 0;
             
@@ -875,8 +875,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 // poliKey has already been converted to an integer, so it goes into the command
                 // text unquoted.
                 sp_Name = "EXECUTE " + DBSettings.CommonDBName(dataLib.DBInUse) + "." + DBSettings.DBObjectOwner + ".spNLPolicyDetailsGet " + poliKey.ToString();
-                pickLivesDs = new DataSet();
-                pickLivesDs = dataLib.ExecuteDataset(CommandType.Text, sp_Name);
+                policyDetailsDs = new DataSet();
+                policyDetailsDs = dataLib.ExecuteDataset(CommandType.Text, sp_Name);
             }
             catch (SqlException sqlException)
             {
@@ -886,7 +886,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             {
                 throw exception;
             }
-            return pickLivesDs;
+            return policyDetailsDs;
         }
     }
 }

@@ -229,17 +229,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         // loop below, while the break on EndDate ends it sooner for SIPs that
                         // finish first.
                         GetDateDiffrence(tablerow["Frequency"].ToString(), fromDate, toDate, ref NoOfInst);
-                        DateTime todo;
-                        todo = new DateTime();
-                        DateTime mat;
-                        mat = new DateTime();
+                        DateTime startDate;
+                        startDate = new DateTime();
+                        DateTime endDate;
+                        endDate = new DateTime();
                         DateTime statTodate = Convert.ToDateTime(tablerow["StarDate"]);
                         for (int i = 1; i <= NoOfInst; i++)
                         {
                             DataRow newDr = portFolioEventTable.NewRow();
 
-                            todo = Convert.ToDateTime(tablerow["StarDate"]);
-                            mat = Convert.ToDateTime(tablerow["EndDate"]);
+                            startDate = Convert.ToDateTime(tablerow["StarDate"]);
+                            endDate = Convert.ToDateTime(tablerow["EndDate"]);
 
                             {
                                 // Keeps an instalment only when the SIP starts on or before the
@@ -263,17 +263,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     newDr["GrouCode"] = tablerow["GrouCode"];
                                     newDr["OtherInfo"] = tablerow["OtherInfo"]+",DueDate="+ Convert.ToDateTime(statTodate).ToString("dd/MM/yyyy");
 
-                                    if (todo == statTodate)
+                                    if (startDate == statTodate)
                                     {
                                         newDr["Event"] = "SIP Installment";
                                     }
-                                    else if (todo > statTodate || todo < statTodate)
+                                    else if (startDate > statTodate || startDate < statTodate)
                                     {
                                         newDr["Event"] = "SIP Installment";
                                     }
                                     // Set after the instalment label, so an instalment falling
                                     // exactly on EndDate is labelled "Last SIP" instead.
-                                    if (mat == statTodate)
+                                    if (endDate == statTodate)
                                     {
                                         newDr["Event"] = "Last SIP";
                                     }
@@ -301,36 +301,36 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             // 31-Jan, monthly: i=1 gives 28/29-Feb, i=2 gives 31-Mar.
                             if (tablerow["Frequency"].ToString() == "D")
                             {
-                                statTodate = todo.AddDays(i);
+                                statTodate = startDate.AddDays(i);
                             }
                             else if (tablerow["Frequency"].ToString() == "W")
                             {
-                                statTodate = todo.AddDays(7 * i);
+                                statTodate = startDate.AddDays(7 * i);
                             }
                             else if (tablerow["Frequency"].ToString() == "M")
                             {
-                                statTodate = todo.AddMonths(i);
+                                statTodate = startDate.AddMonths(i);
                                     
                             }
                             else if (tablerow["Frequency"].ToString() == "Q")
                             {
-                                statTodate = todo.AddMonths(3 * i);
+                                statTodate = startDate.AddMonths(3 * i);
                             }
                             else if (tablerow["Frequency"].ToString() == "H")
                             {
-                                statTodate = todo.AddMonths(6 * i);
+                                statTodate = startDate.AddMonths(6 * i);
                             }
                             else if (tablerow["Frequency"].ToString() == "S" || tablerow["Frequency"].ToString() == "T")
                             {
-                                statTodate = todo;
+                                statTodate = startDate;
                             }
                             else
                             {
-                                statTodate = todo.AddYears(i);
+                                statTodate = startDate.AddYears(i);
                             }
                             // Stepping stops once the next date passes EndDate. The last row
                             // written is therefore on or before EndDate.
-                            if (statTodate > mat)
+                            if (statTodate > endDate)
                             {
                                 break;
                             }
@@ -2149,17 +2149,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         // The count runs from each deposit's open date to PeriodTo.
                         GetDateDiffrence(tablerow["Frequency"].ToString(), dtpFromDate, dtpToDate, ref NoOfInst);
 
-                        DateTime todo;
-                        todo = new DateTime();
-                        DateTime mat;
-                        mat = new DateTime();
+                        DateTime startDate;
+                        startDate = new DateTime();
+                        DateTime endDate;
+                        endDate = new DateTime();
                         DateTime statTodate = Convert.ToDateTime(tablerow["Opendate"]);
                         for (int i = 1; i <= NoOfInst; i++)
                         {
                             DataRow newDr = fdInterestData.NewRow();
 
-                            todo = Convert.ToDateTime(tablerow["Opendate"]);
-                            mat = Convert.ToDateTime(tablerow["MatuDate"]);
+                            startDate = Convert.ToDateTime(tablerow["Opendate"]);
+                            endDate = Convert.ToDateTime(tablerow["MatuDate"]);
                             {
                                 if (Convert.ToDateTime(tablerow["Opendate"]) <= dtpToDate && Convert.ToDateTime(tablerow["Opendate"]) <= statTodate && Convert.ToDateTime(tablerow["MatuDate"]) >= dtpFromDate)
                                 {
@@ -2192,7 +2192,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     {                                        
                                         // The first pass has the date still on the open date and
                                         // is skipped, so interest starts one period after opening.
-                                        if (todo != statTodate)
+                                        if (startDate != statTodate)
                                         {
                                             fdInterestData.Rows.Add(newDr);
                                         }
@@ -2202,30 +2202,30 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                             if (tablerow["Frequency"].ToString() == "D")
                             {
-                                statTodate = todo.AddDays(i);
+                                statTodate = startDate.AddDays(i);
                             }
                             else if (tablerow["Frequency"].ToString() == "W")
                             {
-                                statTodate = todo.AddDays(7 * i);
+                                statTodate = startDate.AddDays(7 * i);
                             }
                             else if (tablerow["Frequency"].ToString() == "M" || tablerow["Frequency"].ToString() == "S" || tablerow["Frequency"].ToString() == "T")
                             {
-                                statTodate = todo.AddMonths(i);
+                                statTodate = startDate.AddMonths(i);
 
                             }
                             else if (tablerow["Frequency"].ToString() == "Q")
                             {
-                                statTodate = todo.AddMonths(3 * i);
+                                statTodate = startDate.AddMonths(3 * i);
                             }
                             else if (tablerow["Frequency"].ToString() == "H")
                             {
-                                statTodate = todo.AddMonths(6 * i);
+                                statTodate = startDate.AddMonths(6 * i);
                             }
                             else
                             {
-                                statTodate = todo.AddYears(i);
+                                statTodate = startDate.AddYears(i);
                             }
-                            if (statTodate > mat)
+                            if (statTodate > endDate)
                             {
                                 break;
                             }
@@ -2262,17 +2262,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     sIPCalculationInstallments = 0;
                     // As for FD interest, the count runs from the plan start to PeriodTo.
                     GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
-                    DateTime todo;
-                    todo = new DateTime();
-                    DateTime mat;
-                    mat = new DateTime();
+                    DateTime startDate;
+                    startDate = new DateTime();
+                    DateTime endDate;
+                    endDate = new DateTime();
                     DateTime statTodate = Convert.ToDateTime(tablerow["StarDate"]);
                     for (int i = 1; i <= sIPCalculationInstallments; i++)
                     {
                         newDr = portFolioEventTable.NewRow();
                         
-                        todo = Convert.ToDateTime(tablerow["StarDate"]);
-                        mat = Convert.ToDateTime(tablerow["EndDate"]);
+                        startDate = Convert.ToDateTime(tablerow["StarDate"]);
+                        endDate = Convert.ToDateTime(tablerow["EndDate"]);
 
                         {
                             if (Convert.ToDateTime(tablerow["StarDate"]) <= dtpToDate && Convert.ToDateTime(tablerow["StarDate"]) <= statTodate && Convert.ToDateTime(tablerow["EndDate"]) >= dtpFromDate)
@@ -2297,16 +2297,16 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 newDr["GrouCode"] = tablerow["GrouCode"];
                                 newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(newDr["DueDate"]).ToString("dd/MM/yyyy");
                                 newDr["EventType"] = newDr["InvestmentType"] + "-" + tablerow["Event"];
-                                if (todo == statTodate)
+                                if (startDate == statTodate)
                                 {
                                     newDr["Event"] = "SWP Installment";
                                 }
-                                else if (todo > statTodate || todo < statTodate)
+                                else if (startDate > statTodate || startDate < statTodate)
                                 {
                                     newDr["Event"] = "SWP Installment";
                                 }
                                 // A withdrawal falling on EndDate is relabelled "Last SWP".
-                                if (mat == statTodate)
+                                if (endDate == statTodate)
                                 {
                                     newDr["Event"] = "Last SWP";
                                 }
@@ -2329,34 +2329,34 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                         if (tablerow["Frequency"].ToString() == "D")
                         {
-                            statTodate = todo.AddDays(i);
+                            statTodate = startDate.AddDays(i);
                         }
                         else if (tablerow["Frequency"].ToString() == "W")
                         {
-                            statTodate = todo.AddDays(7 * i);
+                            statTodate = startDate.AddDays(7 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "M")
                         {
-                            statTodate = todo.AddMonths(i);
+                            statTodate = startDate.AddMonths(i);
 
                         }
                         else if (tablerow["Frequency"].ToString() == "Q")
                         {
-                            statTodate = todo.AddMonths(3 * i);
+                            statTodate = startDate.AddMonths(3 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "H")
                         {
-                            statTodate = todo.AddMonths(6 * i);
+                            statTodate = startDate.AddMonths(6 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "S" || tablerow["Frequency"].ToString() == "T")
                         {
-                            statTodate = todo.AddMonths(i);
+                            statTodate = startDate.AddMonths(i);
                         }
                         else
                         {
-                            statTodate = todo.AddYears(i);
+                            statTodate = startDate.AddYears(i);
                         }
-                        if (statTodate > mat)
+                        if (statTodate > endDate)
                         {
                             break;
                         }
@@ -2519,17 +2519,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
 
 
-                    DateTime todo;
-                    todo = new DateTime();
-                    DateTime mat;
-                    mat = new DateTime();
+                    DateTime startDate;
+                    startDate = new DateTime();
+                    DateTime endDate;
+                    endDate = new DateTime();
                     DateTime statTodate = Convert.ToDateTime(tablerow["StarDate"]);
                     for (int i = 1; i <= sIPCalculationInstallments; i++)
                     {
                         newDr = portFolioEventTable.NewRow();
 
-                        todo = Convert.ToDateTime(tablerow["StarDate"]);
-                        mat = Convert.ToDateTime(tablerow["EndDate"]);
+                        startDate = Convert.ToDateTime(tablerow["StarDate"]);
+                        endDate = Convert.ToDateTime(tablerow["EndDate"]);
 
                         {
                             if (Convert.ToDateTime(tablerow["StarDate"]) <= dtpToDate && Convert.ToDateTime(tablerow["StarDate"]) <= statTodate && Convert.ToDateTime(tablerow["EndDate"]) >= dtpFromDate)
@@ -2552,15 +2552,15 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     newDr["GrouCode"] = tablerow["GrouCode"];
                                     newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(newDr["DueDate"]).ToString("dd/MM/yyyy");
                                     newDr["EventType"] = newDr["InvestmentType"] + "-" + tablerow["Event"];
-                                    if (todo == statTodate)
+                                    if (startDate == statTodate)
                                     {
                                         newDr["Event"] = "STP Installment";
                                     }
-                                    else if (todo > statTodate || todo < statTodate)
+                                    else if (startDate > statTodate || startDate < statTodate)
                                     {
                                             newDr["Event"] = "STP Installment";
                                     }
-                                    if (mat == statTodate)
+                                    if (endDate == statTodate)
                                     {
                                         newDr["Event"] = "Last STP";
                                     }
@@ -2585,34 +2585,34 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                         if (tablerow["Frequency"].ToString() == "D")
                         {
-                            statTodate = todo.AddDays(i);
+                            statTodate = startDate.AddDays(i);
                         }
                         else if (tablerow["Frequency"].ToString() == "W")
                         {
-                            statTodate = todo.AddDays(7 * i);
+                            statTodate = startDate.AddDays(7 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "M")
                         {
-                            statTodate = todo.AddMonths(i);
+                            statTodate = startDate.AddMonths(i);
 
                         }
                         else if (tablerow["Frequency"].ToString() == "Q")
                         {
-                            statTodate = todo.AddMonths(3 * i);
+                            statTodate = startDate.AddMonths(3 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "H")
                         {
-                            statTodate = todo.AddMonths(6 * i);
+                            statTodate = startDate.AddMonths(6 * i);
                         }
                         else if (tablerow["Frequency"].ToString() == "S" || tablerow["Frequency"].ToString() == "T")
                         {
-                            statTodate = todo.AddMonths(i);
+                            statTodate = startDate.AddMonths(i);
                         }
                         else
                         {
-                            statTodate = todo.AddYears(i);
+                            statTodate = startDate.AddYears(i);
                         }
-                        if (statTodate > mat)
+                        if (statTodate > endDate)
                         {
                             break;
                         }
@@ -2780,10 +2780,10 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     GetDateDiffrence(tablerow["Frequency"].ToString().Trim(), dtpFromDate, dtpToDate, ref NoOfInst);
 
 
-                    DateTime todo;
-                    todo = new DateTime();
-                    DateTime mat;
-                    mat = new DateTime();
+                    DateTime startDate;
+                    startDate = new DateTime();
+                    DateTime endDate;
+                    endDate = new DateTime();
                     DateTime statTodate = Convert.ToDateTime(tablerow["Opendate"]);
                     bool toMatch1 = false;
                     bool secondsPaid = false;
@@ -2824,8 +2824,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     {
                         for (int i = 1; i <= NoOfInst; i++)
                         {
-                            todo = Convert.ToDateTime(tablerow["Opendate"]);
-                            mat = Convert.ToDateTime(tablerow["MatuDate"]);
+                            startDate = Convert.ToDateTime(tablerow["Opendate"]);
+                            endDate = Convert.ToDateTime(tablerow["MatuDate"]);
 
                             DateTime startYearPaydate;
                             DateTime endYearPaydate;
@@ -2854,7 +2854,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     {
                                         if (i == 1)
                                         {
-                                            dtpFromDate1 = todo;
+                                            dtpFromDate1 = startDate;
 
                                             NoOfInst = NoOfInst + 1;
                                             toMatch2 = true;
@@ -2899,7 +2899,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                                 if (statTodate <= dtpToDate)
                                 {
-                                    if (todo != statTodate)
+                                    if (startDate != statTodate)
                                     {
                                         DataRow newDr = portFolioCashFlowEventTable.NewRow();
                                         if (portFolioCashFlowEventTable.Rows.Count == 0)
@@ -2950,7 +2950,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         portFolioCashFlowEventTable.Rows.Add(newDr);
                                     }
 
-                                    if (statTodate == mat && (Convert.ToString(tablerow["ScheType"]) == "B" || Convert.ToString(tablerow["ScheType"]) == "D" || Convert.ToString(tablerow["ScheType"]) == "F" || Convert.ToString(tablerow["ScheType"]) == "I"))
+                                    if (statTodate == endDate && (Convert.ToString(tablerow["ScheType"]) == "B" || Convert.ToString(tablerow["ScheType"]) == "D" || Convert.ToString(tablerow["ScheType"]) == "F" || Convert.ToString(tablerow["ScheType"]) == "I"))
                                     {
                                         DataRow newDr = portFolioCashFlowEventTable.NewRow();
                                         if (portFolioCashFlowEventTable.Rows.Count == 0)
@@ -2995,20 +2995,20 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                             if (tablerow["Frequency"].ToString().Trim() == "D")
                             {
-                                statTodate = todo.AddDays(i);
+                                statTodate = startDate.AddDays(i);
                             }
                             else if (tablerow["Frequency"].ToString().Trim() == "W")
                             {
-                                statTodate = todo.AddDays(7 * i);
+                                statTodate = startDate.AddDays(7 * i);
                             }
                             else if (tablerow["Frequency"].ToString().Trim() == "M" || tablerow["Frequency"].ToString().Trim() == "S" || tablerow["Frequency"].ToString().Trim() == "T")
                             {
-                                statTodate = todo.AddMonths(i);
+                                statTodate = startDate.AddMonths(i);
 
                             }
                             else if (tablerow["Frequency"].ToString().Trim() == "Q")
                             {
-                                statTodate = todo.AddMonths(3 * i);
+                                statTodate = startDate.AddMonths(3 * i);
                             }
                             else if (tablerow["Frequency"].ToString().Trim() == "H")
                             {
@@ -3016,7 +3016,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 // date. RBI bonds instead alternate between the two pay dates,
                                 // moving the year forward after the second.
                                 if (!toMatch2)
-                                    statTodate = todo.AddMonths(6 * i);
+                                    statTodate = startDate.AddMonths(6 * i);
                                 else
                                 {
                                     if (!isFirstRBIUpdate)
@@ -3125,11 +3125,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             }
                             else
                             {
-                                statTodate = todo.AddYears(i);
+                                statTodate = startDate.AddYears(i);
                             }
 
                             // Steps past the maturity date end this deposit.
-                            if (statTodate > mat)
+                            if (statTodate > endDate)
                             {
                                 break;
                             }

@@ -44,13 +44,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             DataSet OrgDataSet = null;
             DataRowCollection drc = null;
             int nMembID = 0, nGrouID = 0, nProdID = 0;
-            double FundwiseXirr = 0, GroupWiseXirr = 0, AgentWiseXirr = 0;
+            double FundwiseXirr = 0, GroupWiseXirr = 0, MemberWiseXirr = 0;
             double marketValue = 0, lastSellPrice = 0, costPrice = 0;
             DateTime lastWithdrawalDate;
             // Starting at zero means the first row always triggers the group and member totals,
             // unless an ID is itself zero.
-            int prevGroupId = 0, prevAgentId = 0;
-            double groupMarketValue = 0, agentMarketValue = 0;
+            int prevGroupId = 0, prevMemberId = 0;
+            double groupMarketValue = 0, memberMarketValue = 0;
             double grpMarValue = 0, grpSellingValue = 0, grpCostValue = 0;
             double membMarValue = 0, membSellingValue = 0, membCostValue = 0;
             double grpAbsoluteReturn = 0, membAbsoluteReturn = 0;
@@ -121,17 +121,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             dr["GrpAbsRet"] = grpAbsoluteReturn;
                         }
                         //
-                        if (prevAgentId != Convert.ToInt32(dr["MembID"]))
+                        if (prevMemberId != Convert.ToInt32(dr["MembID"]))
                         {
                             //--sum--
-                            agentMarketValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
+                            memberMarketValue = OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])) == DBNull.Value ? 0 : Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(MarketValue)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             // Recorded before the member XIRR call so the call and later rows use
                             // the same member ID.
-                            prevAgentId = Convert.ToInt32(dr["MembID"]);
+                            prevMemberId = Convert.ToInt32(dr["MembID"]);
                             //--MembXIRR--
-                            dr["MembXirr"] = GetXIRRFund(prevAgentId, 0, 0, agentMarketValue, lastWithdrawalDate);
-                            AgentWiseXirr = Convert.ToDouble(dr["MembXirr"]);
-                            membMarValue = agentMarketValue;
+                            dr["MembXirr"] = GetXIRRFund(prevMemberId, 0, 0, memberMarketValue, lastWithdrawalDate);
+                            MemberWiseXirr = Convert.ToDouble(dr["MembXirr"]);
+                            membMarValue = memberMarketValue;
                             membSellingValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(SellingPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             membCostValue = Convert.ToDouble(OrgDataSet.Tables["PMSTransaction"].Compute("SUM(CostPrice)", "MembID=" + Convert.ToInt32(dr["MembID"])));
                             //--Memb Absolute --
@@ -141,7 +141,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         {
                             // Later rows of the same member reuse the figures from the member's
                             // first row.
-                            dr["MembXirr"] = AgentWiseXirr;
+                            dr["MembXirr"] = MemberWiseXirr;
                             dr["MembAbsRet"] = membAbsoluteReturn;
                         }
                     }

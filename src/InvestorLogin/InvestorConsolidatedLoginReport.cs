@@ -130,8 +130,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
             DataView memberIDs = null;
             DataView tempCustomers = null;
             DataTable GrpDetail;
-            string temp = "0";
-            string Acttemp = "0";
+            string groupIDList = "0";
+            string memberIDList = "0";
             DataColumn column = null;
             int IsCustomerDesk;
             try
@@ -198,39 +198,39 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
 
                 if (GrpDetail.Rows.Count > 0)
                 {
-                    temp = "";
-                    Acttemp = "";
+                    groupIDList = "";
+                    memberIDList = "";
                     for (int d = 0; d < GrpDetail.Rows.Count; d++)
                     {
                         // This builds comma lists of the GroupID and MembID values from every
                         // summary row. Duplicates are kept, and the leading comma is trimmed
                         // afterwards.
-                        temp = temp + "," + Convert.ToString(GrpDetail.Rows[d]["GroupID"]);
-                        Acttemp = Acttemp + "," + Convert.ToString(GrpDetail.Rows[d]["MembID"]);
+                        groupIDList = groupIDList + "," + Convert.ToString(GrpDetail.Rows[d]["GroupID"]);
+                        memberIDList = memberIDList + "," + Convert.ToString(GrpDetail.Rows[d]["MembID"]);
 
                     }
                     // Trimming removes the leading comma, so ",5,9" becomes "5,9" for use inside
                     // IN (...).
-                    temp = temp.Trim(new char[] { ',' });
-                    Acttemp = Acttemp.Trim(new char[] { ',' });
+                    groupIDList = groupIDList.Trim(new char[] { ',' });
+                    memberIDList = memberIDList.Trim(new char[] { ',' });
                 }
                 else
                 {
-                    temp = "";
-                    Acttemp = "";
+                    groupIDList = "";
+                    memberIDList = "";
                     // With no summary rows, the ids come from TempCustomers instead. Group mode
-                    // fills only temp and member mode fills only Acttemp. ToTable() is rebuilt on
-                    // every access.
+                    // fills only groupIDList and member mode fills only memberIDList. ToTable() is
+                    // rebuilt on every access.
                     for (int d = 0; d < tempCustomers.ToTable().Rows.Count; d++)
                     {
                         if (IsGroupwise == 0)
-                            temp = temp + "," + Convert.ToString(tempCustomers.ToTable().Rows[d]["LookUpID"]);
+                            groupIDList = groupIDList + "," + Convert.ToString(tempCustomers.ToTable().Rows[d]["LookUpID"]);
                         else
-                            Acttemp = Acttemp + "," + Convert.ToString(tempCustomers.ToTable().Rows[d]["LookUpID"]);
+                            memberIDList = memberIDList + "," + Convert.ToString(tempCustomers.ToTable().Rows[d]["LookUpID"]);
 
                     }
-                    temp = temp.Trim(new char[] { ',' });
-                    Acttemp = Acttemp.Trim(new char[] { ',' });
+                    groupIDList = groupIDList.Trim(new char[] { ',' });
+                    memberIDList = memberIDList.Trim(new char[] { ',' });
 
                 }
 
@@ -308,7 +308,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                     // In group mode only head members whose GrouID is in the collected list are
                     // kept. In member mode the filter is on MembID. In both modes the result is
                     // then reduced to distinct GrouID and ShorName pairs.
-                    dr = temp == "" ? new DataRow[0] : dtMembersOfGroup.Select("IsHead=1 AND GrouID IN (" + temp + ")");
+                    dr = groupIDList == "" ? new DataRow[0] : dtMembersOfGroup.Select("IsHead=1 AND GrouID IN (" + groupIDList + ")");
                     if (dr.Length != 0)
                         dtMemberIDs = dr.CopyToDataTable();
                     else
@@ -321,7 +321,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                 else
                 {
 
-                    dr = Acttemp == "" ? new DataRow[0] : dtMembersOfGroup.Select(" MembID IN (" + Acttemp + ")");
+                    dr = memberIDList == "" ? new DataRow[0] : dtMembersOfGroup.Select(" MembID IN (" + memberIDList + ")");
                     if (dr.Length != 0)
                         dtMemberIDs = dr.CopyToDataTable();
                     else
