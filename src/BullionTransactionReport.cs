@@ -105,14 +105,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 dvTempTable = (DataView)(processParameters.Item("TempCustomers").Value);
 
                 // Create the Temporary tables for customers
-                if ((object)newDBName == null || newDBName == "")
+                if (newDBName == null || newDBName == "")
                 {
                     commonLibSQLDAL = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(newDBName);
+                    dbName = newDBName;
                     commonLibSQLDAL = new CommonLib(dbName, dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }

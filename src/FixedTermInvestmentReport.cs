@@ -246,7 +246,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         private void CreateTemporaryTables(ProcessParameters processParameters, ref string accountJoinClause)
         {
 
-            string TempDB_Name = "";
+            string newDBName = "";
             DataView viewCustomerID = null;
             try
             {
@@ -267,14 +267,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     viewCustomerID = dt.DefaultView;
                 }
 
-                if (TempDB_Name == null || TempDB_Name == "")
+                if (newDBName == null || newDBName == "")
                 {
                     this.commonLibSQLDAL = new CommonLib(this.dataLibrary);
                     this.dbName = Bralerio.Shared.VMGold.DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    this.dbName = Convert.ToString(TempDB_Name);
+                    this.dbName = newDBName;
                     this.commonLibSQLDAL = new CommonLib(this.dbName, this.dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }

@@ -75,7 +75,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         private void CreateTemporaryTables(ProcessParameters processParameters, ref string accountJoinClause)
         {
 
-            String deBank = "";
+            String newDBName = "";
             DataView customerView = null;
 
             try
@@ -83,14 +83,14 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 conn = dataLibrary.GetConnection();
                 customerView = (DataView)processParameters.Item("TempCustomer").Value;
 
-                if (deBank == null || deBank == "")
+                if (newDBName == null || newDBName == "")
                 {
                     commonLibSQLDAL = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(deBank);
+                    dbName = newDBName;
                     commonLibSQLDAL = new CommonLib(dbName, dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }

@@ -420,8 +420,7 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// <param name="accountJoinClause">Receives the join clause for the temporary table</param>
         private void CreateTemporaryTables(DBParameters parameters, ref string accountJoinClause)
         {
-            string loanID = "";
-            string fullCustomerList = "";
+            string dbName = "";
             DataView tempCustomers = null;
             IDbConnection conn = null;
             CommonLib commonLibSQLDAL = null;
@@ -431,7 +430,7 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 tempCustomers=(DataView)parameters.Item("TempCustomer").Value ;
                 
                     commonLibSQLDAL = new CommonLib(dataLib);
-                    fullCustomerList = DBSettings.AppDBName(dataLib.DBInUse);
+                    dbName = DBSettings.AppDBName(dataLib.DBInUse);
 
                 if ((tempCustomers != null)&&(tempCustomers.Count > 0))
                 {

@@ -93,20 +93,20 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// <param name="accountJoinClause">Receives the join clause for the temporary table</param>
         private void CreateTemporaryTables(ProcessParameters processParameters, ref string accountJoinClause)
         {
-            string loanID = "";
+            string newDBName = "";
             DataView tempCustomers = null;
             try
             {
                 conn = dataLibrary.GetConnection();
                 tempCustomers = (DataView)processParameters.Item("tempCustomer").Value;
-                if ((loanID == null) || (loanID == ""))
+                if ((newDBName == null) || (newDBName == ""))
                 {
                     commonLibSQLDAL = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(loanID);
+                    dbName = newDBName;
                     commonLibSQLDAL = new CommonLib(dbName, dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }

@@ -133,26 +133,26 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         }
 
         /// <summary>
-        /// dbname starts empty, so the branch using the application database name always runs. The
-        /// temp table is keyed on LookUpID from the customer view.
+        /// newDBName starts empty, so the branch using the application database name always runs.
+        /// The temp table is keyed on LookUpID from the customer view.
         /// </summary>
         private void CreateTemporaryTables(Shared.DBParameters parameters, ref string accountJoinClause)
         {
-            string dbname = "";
+            string newDBName = "";
             DataView dvCustomer = null;
             try
             {
                 conn = dataLibrary.GetConnection();
                 dvCustomer = (DataView)parameters.Item("tempCustomer").Value;
 
-                if (dbname == null || dbname == "")
+                if (newDBName == null || newDBName == "")
                 {
                     commonLibSQLDAL = new MF.CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(dbname);
+                    dbName = newDBName;
                     commonLibSQLDAL = new MF.CommonLib(dbName, dataLibrary);
 
                     conn = dataLibrary.GetConnection();

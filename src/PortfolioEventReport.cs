@@ -57,21 +57,21 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         private void CreateTemporaryTables(ProcessParameters processParameters, ref string accountJoinClause)
         {
 
-            String deBank = "";
+            String newDBName = "";
             DataView customerView = null;
             try
             {
                 conn = dataLibrary.GetConnection();
                 customerView = (DataView)processParameters.Item("TempCustomers").Value;
 
-                if (deBank == null || deBank == "")
+                if (newDBName == null || newDBName == "")
                 {
                     commonLibSQLDAL = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(deBank);
+                    dbName = newDBName;
                     commonLibSQLDAL = new CommonLib(dbName, dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }

@@ -264,21 +264,21 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         private void CreateTemporaryTables(ProcessParameters processParameters, ref string accountJoinClause, ref string scripJoinClause)
         {
             DataView tempCustomer = null;
-            string anyDBName = "";
+            string newDBName = "";
             try
             {
                 conn = dataLibrary.GetConnection();
                 tempCustomer = (DataView)processParameters.Item("tempCustomer").Value;
 
-                // anyDBName is always empty here, so the application database is always used.
-                if (anyDBName == null || anyDBName == "")
+                // newDBName is always empty here, so the application database is always used.
+                if (newDBName == null || newDBName == "")
                 {
                     commonLibSQLDAL = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = Convert.ToString(anyDBName);
+                    dbName = newDBName;
                     commonLibSQLDAL = new CommonLib(dbName, dataLibrary);
                     conn = dataLibrary.GetConnection();
                 }
@@ -549,7 +549,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         xirrValues.Add(new Bralerio.Shared.XIRRValue(Convert.ToDateTime(row["TranDate"].ToString()), tmpXirrVal));
                     }
                 }
-                xirrValues.Add(new Bralerio.Shared.XIRRValue(lastWithdrawalDate, Convert.ToDouble(marketValue)));
+                xirrValues.Add(new Bralerio.Shared.XIRRValue(lastWithdrawalDate, marketValue));
                 xirrVal = financial.XIRR(xirrValues);
             }
             catch (System.Data.SqlClient.SqlException ex)
