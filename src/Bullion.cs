@@ -65,7 +65,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             if (resultTable.Rows.Count > 0)
             {
 
-               masterRow = (DataRow)resultTable.Rows[0];
+               masterRow = resultTable.Rows[0];
             }
             else
             {

@@ -354,7 +354,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 
                 string path = string.Empty;
                 dtDocumentDetails = DocumentDetails;
-                mbrID = Convert.ToInt32(MembID);
+                mbrID = MembID;
                 poliNum = bullSaleID.ToString();
                 foreach (DataRow dr in dtDocumentDetails.Rows)
                 {
@@ -380,7 +380,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         iDbParameters[7] = dataLib.CreateParameter("@FileID", DbType.String, dr["FileID"]);
                         iDbParameters[8] = dataLib.CreateParameter("@ModiBy", DbType.Int16, dr["ModiBy"]);
                         iDbParameters[9] = dataLib.CreateParameter("@MembID", DbType.Int32, mbrID);
-                        iDbParameters[10] = dataLib.CreateParameter("@DocuID", DbType.Int32, (object)dr["DocuID"]);
+                        iDbParameters[10] = dataLib.CreateParameter("@DocuID", DbType.Int32, dr["DocuID"]);
                         iDbParameters[10].Direction = ParameterDirection.InputOutput;
 
                         dataLib.ExecuteNonQuery(CommandType.StoredProcedure, procName, iDbParameters);

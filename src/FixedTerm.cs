@@ -544,7 +544,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 // only digits and commas after the procedure name.
                 strSQLQuery = "EXECUTE " + DBSettings.CommonDBName(this.dataLib.DBInUse) + "." + DBSettings.DBObjectOwner + ".spOtherInvestmentPortFolioGet " + groupID.ToString() + "," + membID.ToString() + "," + investorType.ToString();
 
-				dataTable = this.dataLib.GetDataTable(strSQLQuery.ToString(), CommandType.Text);
+				dataTable = this.dataLib.GetDataTable(strSQLQuery, CommandType.Text);
 			}
 			catch (SqlException sqlEx)
 			{

@@ -1440,12 +1440,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 dr = dtTemp.NewRow();
                 if (membID != 0)
                 {
-                    dr["LookUpID"] = Convert.ToInt32(membID);
+                    dr["LookUpID"] = membID;
                     objParameters.Add(new ProcessParameter("FilterType", 1));
                 }
                 else if (groupID != 0)
                 {
-                    dr["LookUpID"] = Convert.ToInt32(groupID);
+                    dr["LookUpID"] = groupID;
                     objParameters.Add(new ProcessParameter("FilterType", 2));
 
                 }

@@ -849,7 +849,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     }
                 }
               
-                returnTable = dataLib.GetDataTable(SPName.ToString(), CommandType.Text);
+                returnTable = dataLib.GetDataTable(SPName, CommandType.Text);
             }
             catch (SqlException sqlException)
             {

@@ -261,7 +261,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     newDr["BusiEmai"] = tablerow["BusiEmai"];
                                     newDr["DefaLandLine"] = tablerow["DefaLandLine"];
                                     newDr["GrouCode"] = tablerow["GrouCode"];
-                                    newDr["OtherInfo"] = tablerow["OtherInfo"]+",DueDate="+ Convert.ToDateTime(statTodate).ToString("dd/MM/yyyy");
+                                    newDr["OtherInfo"] = tablerow["OtherInfo"]+",DueDate="+ statTodate.ToString("dd/MM/yyyy");
 
                                     if (startDate == statTodate)
                                     {
@@ -2056,7 +2056,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         newDr["BusiEmai"] = tablerow["BusiEmai"];
                                         newDr["DefaLandLine"] = tablerow["DefaLandLine"];
                                         newDr["GrouCode"] = tablerow["GrouCode"];
-                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(dueDate).ToString("dd/MM/yyyy");
+                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + dueDate.ToString("dd/MM/yyyy");
                                         // Due dates before EndDate are instalments, and the one
                                         // equal to EndDate is "Last SIP". A date after EndDate
                                         // leaves Event unset and ends the loop.
@@ -2182,7 +2182,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                     newDr["GrouCode"] = tablerow["GrouCode"];
 
 
-                                    newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(statTodate).ToString("dd/MM/yyyy");
+                                    newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + statTodate.ToString("dd/MM/yyyy");
 
                                     newDr["Amount"] = tablerow["Amount"];
 
@@ -2703,7 +2703,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         private void CreateTemporaryTables(string dbName, DataView tempDataView)
         {
-            string _dbName = "";
+            string newDBName = "";
             DataView tempDataViewCust = null;
             CommonLib reCommonLib = null;
             IDbConnection connection = null;
@@ -2712,16 +2712,16 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 connection = dataLibrary.GetConnection();
                 tempDataViewCust = tempDataView;
 
-                // _dbName is always empty here, so the first branch always runs and dbName is
+                // newDBName is always empty here, so the first branch always runs and dbName is
                 // replaced by the application database in use.
-                if ((_dbName == null) || (_dbName == ""))
+                if ((newDBName == null) || (newDBName == ""))
                 {
                     reCommonLib = new CommonLib(dataLibrary);
                     dbName = DBSettings.AppDBName(dataLibrary.DBInUse);
                 }
                 else
                 {
-                    dbName = System.Convert.ToString(_dbName);
+                    dbName = newDBName;
                     reCommonLib = new CommonLib(dbName, dataLibrary);
                     connection = dataLibrary.GetConnection();
                 }
@@ -2915,7 +2915,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         {
                                             // RBI bond rows are named by month, e.g. "Sep
                                             // Interest".
-                                            newDr["Event"] = (Convert.ToDateTime(statTodate).ToString("MMM") + " Interest");
+                                            newDr["Event"] = (statTodate.ToString("MMM") + " Interest");
                                         }
                                         else
                                             newDr["Event"] = tablerow["Event"];
@@ -2930,7 +2930,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         newDr["DefaLandLine"] = tablerow["DefaLandLine"];
                                         newDr["GrouCode"] = tablerow["GrouCode"];
 
-                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(statTodate).ToString("dd/MM/yyyy"); 
+                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + statTodate.ToString("dd/MM/yyyy"); 
 
                                         // Only the first RBI payment can use RBIAmount, and only
                                         // when it falls on or before the aligned first pay date.
@@ -2975,7 +2975,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                         newDr["BusiEmai"] = tablerow["BusiEmai"];
                                         newDr["DefaLandLine"] = tablerow["DefaLandLine"];
                                         newDr["GrouCode"] = tablerow["GrouCode"];
-                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + Convert.ToDateTime(statTodate).ToString("dd/MM/yyyy");
+                                        newDr["OtherInfo"] = tablerow["OtherInfo"] + ",DueDate=" + statTodate.ToString("dd/MM/yyyy");
                                         if (toMatch2 && !(isFirstRBIUpdate))
                                         {
                                             if (dtpFromDate1 >= statTodate)

@@ -263,7 +263,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         {
                             lintTempTotQty += Convert.ToInt32(loView[lintLoop]["Qty"]);
                         }
-                        lblnIfSucc = Convert.ToInt32(lintTempTotQty) >= 0;
+                        lblnIfSucc = lintTempTotQty >= 0;
                         if (!lblnIfSucc)
                         {
                             break;
@@ -656,7 +656,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         {
                             lintTempTotQty += Convert.ToInt32(loView[lintLoop]["Qty"]);
                         }
-                        lblnIfSucc = Convert.ToInt32(lintTempTotQty) >= 0;
+                        lblnIfSucc = lintTempTotQty >= 0;
                         if (!lblnIfSucc)
                         {
                             break;
