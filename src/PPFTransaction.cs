@@ -175,7 +175,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                 dtPPF = dataLib.ExecuteDataset(CommandType.StoredProcedure, storedProc, commandparameters).Tables[0];
                 drPPF = dtPPF.Rows[0];
-                drPPF["RowStatus"] = 3;
+                drPPF["RowStatus"] = (int)RowStatus.Deleted;
 
                 if (ValidateMasterDetail(drPPF))
                 {

@@ -162,7 +162,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetTransRow";
                 loMasterTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams).Tables[0];
                 loMasterRow = loMasterTempTable.Rows[0];
-                loMasterRow["RowStatus"] = 3;
+                loMasterRow["RowStatus"] = (int)RowStatus.Deleted;
 
                 if (ValidateMaster(loMasterRow))
                 {
@@ -382,7 +382,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 strCmdText = DBSettings.CommonDBName(dataLibrary.DBInUse) + "." + DBSettings.DBObjectOwner + ".spSTGetTransRow";
                 loMasterDetaTempTable = dataLibrary.ExecuteDataset(CommandType.StoredProcedure, strCmdText, sqlParams).Tables[0];
                 loMasterDetaRow = loMasterDetaTempTable.Rows[0];
-                loMasterDetaRow["RowStatus"] = 3;
+                loMasterDetaRow["RowStatus"] = (int)RowStatus.Deleted;
 
                 if (ValidateMaster(loMasterDetaRow))
                 {
