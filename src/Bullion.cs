@@ -230,8 +230,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
          DataSet dataSet = null;
 
          DataTable dtbDocument = null;
-         DataTable documentTable = null;
-         DataTable detailTable = null;
 
          string procedureName = "";
 

@@ -43,7 +43,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         public System.Data.DataTable GetTableViewPageData(DBParameters parameters)
         {
             DataTable dt = null;
-            string appDBName = "";
             string Qry = "";
             string SQLStatement = "";
             string filterCriteria = "";

@@ -79,7 +79,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         public DataRow GetMasterRow(object primaryKey)
         {
             DataTable dt = null;
-            DBParameters dbParameters = null;
             DataRow dr = null;
             string procedureName = "";
 

@@ -155,7 +155,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             DataSet dataSet = null;
             DataTable DocumentData = null;
-            DataTable DocumentTable = null;
             string procName = "";
             int ppfID = 0;
             DBParameters dbParameter = null;
@@ -202,7 +201,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             int membID = 0;
             string ppfID = string.Empty;
             int DocuID = 0;
-            DataTable accoDocumentData = null;
             int ppfIDNumber = 0;
 
             try

@@ -141,11 +141,6 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// </summary>
         public DataTable GetPPFAccountMaturityData(int currentPage, int pageSize, string filterCriteria_1, string filterCriteria_2, string orderByColumn, string sortAs, bool isJoin, int filterType)
         {
-            DataRow dtrw = null;
-            IDbConnection conn = null;
-            IDbCommand cmd = null;
-            IDbDataAdapter adp = null;
-            DataSet ds = null;
             string whereClause = "";
             string fieldList = "";
             string fromTable = "";
@@ -237,11 +232,6 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public DataTable GetPPFAccountMaturityReportData(int currentPage, int pageSize, string filterCriteria_1, string filterCriteria_2, string orderByColumn, string sortAs, bool isJoin, int filterType)
         {
-            DataRow dtrw = null;
-            IDbConnection conn = null;
-            IDbCommand cmd = null;
-            IDbDataAdapter adp = null;
-            DataSet ds = null;
             string whereClause = "";
             string fieldList = "";
             string fromTable = "";
@@ -327,20 +317,12 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
         public int GetPPFAccountMaturityRecordCount(string filterCriteria_1, string filterCriteria_2, string orderByColumn,string sortAs,bool isJoin,int filterType)
         {
-            DataRow dtrw = null;
-            IDbConnection conn = null;
-            IDbCommand cmd = null;
-            IDbDataAdapter adp = null;
-            DataSet ds = null;
             string whereClause = "";
             string fieldList = "";
             string fromTable = "";
-            string orderByColumn1 = "";
-            string orderByColumn2 = "";
             string orderByDirection1 = " ASC " ;
             string orderByDirection2 = " DESC " ;
             string joinClause = "";
-            DataTable dt = null;
             StringBuilder sb = null;
             string vQueryString = "";
 

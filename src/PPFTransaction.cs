@@ -211,9 +211,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         public DataSet GetDetailData(object primaryKey)
         {
             DataSet dsPPFTranDetails = null;
-            DataTable dtPPFDetails = null;
             DataTable dtPPFDocu = null;
-            DataTable dtDocumentTable = null;
             string storedProc = "";
             int PPFTranID = 0;
             Shared.DBParameters detailPrimaryKey = null;

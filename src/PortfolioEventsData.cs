@@ -78,7 +78,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
             DataRow[] dr = null;
             DataTable tempDataTable = null;
-            DataRow drRow = null;
             DataTable fdTable = new DataTable();
 
             try
@@ -1136,10 +1135,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         public DataTable PremiumScheduleTableGet(string dbName,int poliKey, IDbTransaction transaction)
         {
             DataTable dt = null;
-            DataTable tempDt = null;
 
-            DateTime ua;
-            DataRow newDR = null;
             try
             {
                 if (transaction == null)
@@ -1978,7 +1974,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             DateTime toDate = Convert.ToDateTime(processParameters.Item("PeriodTo").Value);
             DateTime matuDate;
             DateTime dueDate;
-            int NoOfInst = 0;
             int sipid = 0;
 
                 sipDataSet = dataLibrary.ExecuteDataset(CommandType.Text, dbName + "." + DBSettings.DBObjectOwner + ".GetMFSIPDueEventList " + filterBy.ToString() + "," + CallFrm.ToString()+",0,0,'"+fromDate.ToString("dd-MMM-yyyy")+"','"+toDate.ToString("dd-MMM-yyyy")+"'");
@@ -2010,7 +2005,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 // the EndDate check compares against the SIP start, not
                                 // PeriodFrom.
                                 fromDate = Convert.ToDateTime(tablerow["StarDate"]);
-                                DateTime statTodate = new DateTime();
                                 matuDate = Convert.ToDateTime(tablerow["EndDate"]);
                                 dueDate = Convert.ToDateTime(tablerow["StarDate"]);
 

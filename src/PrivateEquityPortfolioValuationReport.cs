@@ -44,7 +44,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             DataSet OrgDataSet = null;
             DataRowCollection drc = null;
             int nMembID = 0, nGrouID = 0, nProdID = 0;
-            double FundwiseXirr = 0, GroupWiseXirr = 0, MemberWiseXirr = 0;
+            double GroupWiseXirr = 0, MemberWiseXirr = 0;
             double marketValue = 0, lastSellPrice = 0, costPrice = 0;
             DateTime lastWithdrawalDate;
             // Starting at zero means the first row always triggers the group and member totals,
@@ -173,9 +173,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         {
             string packageName = "";
             IDbDataParameter[] parameters = null;
-            DataTable dt = null;
             DataSet processData = null;
-            DataTable dtPMSTransType = null;
             decimal PurchaseAmt = 0;
             decimal Units = 0;
             decimal SellAmt = 0;
@@ -381,7 +379,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             double xirrValue = 0.0;
             double amountVal = 0.0;
             XIRRValues xirrValues = null;
-            double amtHoi = 0;
 
             Financial financialLib = new Financial();
 

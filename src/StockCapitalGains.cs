@@ -37,10 +37,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         internal DataSet ProcessReportData(ProcessParameters processParameters)
         {
             DataSet processData;
-            DataTable memberschemeData = null;
             DataView MAData = null;
-            DataView tempCustView = null;
-            string todayDate = null;
             CommonLib commonLibSQLDAL=null;
             string tempTableName = "";
 

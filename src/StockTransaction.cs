@@ -414,9 +414,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         internal System.Data.DataSet GetDetailData(object primaryKey)
         {
             DataSet loDataSet = null;
-            DataTable loDetailTable = null;
             DataTable loDetailTempTable = null;
-            DataTable masterTable = null;
             string cmdText = "";
             int iPolicyID = 0;
             DBParameters primaryKeys = null;

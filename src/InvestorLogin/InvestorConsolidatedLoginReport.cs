@@ -115,14 +115,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
         {
             DataTable summaryData = null;
             DataTable portFolioWiseData = null;
-            DataTable dtIconTable = null;
             String dbName = string.Empty;
             int groupID = 0;
             int lookupType = 1;
             int membID = 0;
             int IsGroupwise = 0;
             DataSet completeReportdata = null;
-            DataTable MemberDetails = null;
             DataTable dtMembersOfGroup = null;
             DataTable portfolioData = null;
             DataSet ds = null;
@@ -191,9 +189,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
 
 
 
-                DataView DataViewGrpID;
                 DataTable DataTableGrp;
-                DataRow[] selectedRow;
                 DataRow dtrw;
 
                 if (GrpDetail.Rows.Count > 0)
@@ -724,7 +720,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
             DataTable dtIconTable = null;
             DataRow[] drIcon = null;
             DataView memberIDs = null;
-            DataView tempCustomers = null;
 
             int IsCustomerDesk;
 
