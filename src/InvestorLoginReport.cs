@@ -19,7 +19,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
     /// </summary> 
     internal class InvestorLoginReport
     {
-        DataSet portFolioSummaryData = null;
         #region "Variables"
         DataLib dataLibrary = null;
         #endregion

@@ -15,7 +15,6 @@ namespace  Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
    {
        #region Variable Declaration
 
-       private DataLib dataLibrary ;
 
        #endregion Variable Declaration
        #region class members

@@ -20,10 +20,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
     {
         private DataLib dataLibrary;
         private string appDBNamenew = "";
-        private IDbConnection conn = null;
-        private CommonLib commonLibSQLDAL = null;
-        private DBParameters appDBName = null;
-        private string dbName = "";
         #region "Constructor"
 
         public PrivateEquityPortfolioValuationReport(DataLib dataLibrary)

@@ -19,7 +19,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
     /// </summary>
     public class PrivateEquityTransaction
     {
-        private DataTable dtPrivateEquityDetailData;
         private DataLib dataLibrary = null;
 
         public PrivateEquityTransaction(DataLib dataLib)

@@ -21,9 +21,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         private DataLib dataLibrary;
 
         private IDbConnection conn = null;
-        private CommonLib commonLibSQLDAL = null;
 
-        private string dbName = "";
         #region "Constructors"
         public StockCapitalGains(DataLib dataLib)
         {

@@ -13,7 +13,6 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
 {
     class InvestorConsolidatedLoginReport
     {
-        DataSet portFolioSummaryData = null;
         DataLib dataLibrary = null;
         /// <summary>
         /// PortfolioSummaryReport Constructor
