@@ -15,13 +15,13 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 {
     public class FixedTermCommon
     {
-        internal void GetDateDiffrence(string diffrenceType, DateTime startDate, DateTime endDate, ref int count)
+        internal void GetDateDifference(string differenceType, DateTime startDate, DateTime endDate, ref int count)
         {
             try
             {
                 if (Convert.ToDateTime(startDate.ToString("dd/MMM/yyyy")) <= Convert.ToDateTime(endDate.ToString("dd/MMM/yyyy")))
                 {
-                    switch (diffrenceType.ToUpper())
+                    switch (differenceType.ToUpper())
                     {
                         case "D":
                             count = count + Convert.ToInt32((endDate.Date - startDate.Date).TotalDays) + 1;
@@ -29,27 +29,27 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         case "W":
                             startDate = startDate.AddDays(7);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "M":
                             startDate = startDate.AddMonths(1);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Q":
                             startDate = startDate.AddMonths(3);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "H":
                             startDate = startDate.AddMonths(6);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Y":
                             startDate = startDate.AddYears(1);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                        
                     }                 

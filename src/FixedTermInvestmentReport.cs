@@ -222,7 +222,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     {
                         investedDate = dtEnd;
                     }
-                    ftCommon.GetDateDiffrence(Convert.ToString(drRow["DepoFreq"]), Convert.ToDateTime(drRow["Invested On"]), investedDate, ref dwCount);
+                    ftCommon.GetDateDifference(Convert.ToString(drRow["DepoFreq"]), Convert.ToDateTime(drRow["Invested On"]), investedDate, ref dwCount);
                     dbCountBalance = dwCount * Convert.ToDouble(drRow["Amount Invested"]);
                     drRow["Amount Invested"] = dbCountBalance;
                 }
@@ -375,43 +375,43 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             return result;
         }
 
-        private void GetDateDiffrence(string diffrenceType,DateTime startDate,DateTime endDate,ref int count)
+        private void GetDateDifference(string differenceType,DateTime startDate,DateTime endDate,ref int count)
         {
             try
             {
                 if (Convert.ToDateTime(startDate.ToString("dd/MMM/yyyy")) <= Convert.ToDateTime(endDate.ToString("dd/MMM/yyyy")))
                 {
-                    switch (diffrenceType.ToUpper())
+                    switch (differenceType.ToUpper())
                     {
                         case "D": 
                             startDate = startDate.AddDays(1);                   
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);                            
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);                            
                             break;
                         case "W":
                             startDate = startDate.AddDays(7);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "M":
                             startDate = startDate.AddMonths(1);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Q":
                             startDate = startDate.AddMonths(3);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "H":
                             startDate = startDate.AddMonths(6);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Y":
                             startDate = startDate.AddYears(1);
                             count = count + 1;
-                            this.GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            this.GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                     }
                 }

@@ -114,7 +114,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     portFolioCashFlowEventTable.Merge(fdTable, true, MissingSchemaAction.Ignore);
                     portFolioCashFlowEventTable.AcceptChanges();
                     //merging FD interest payble events
-                    GetInterstPaybale(dbName, processParameters);
+                    GetInterestPayable(dbName, processParameters);
                 }
                 // These helpers append rows to the portFolioCashFlowEventTable field. They must
                 // run after it is loaded, and before the view filtering below.
@@ -227,7 +227,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         // NoOfInst is the number of steps from PeriodFrom to PeriodTo. It caps the
                         // loop below, while the break on EndDate ends it sooner for SIPs that
                         // finish first.
-                        GetDateDiffrence(tablerow["Frequency"].ToString(), fromDate, toDate, ref NoOfInst);
+                        GetDateDifference(tablerow["Frequency"].ToString(), fromDate, toDate, ref NoOfInst);
                         DateTime startDate;
                         startDate = new DateTime();
                         DateTime endDate;
@@ -574,7 +574,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     portFolioCashFlowEventTable.Merge(fdTable, true, MissingSchemaAction.Ignore);
                     portFolioCashFlowEventTable.AcceptChanges();
                     //merging FD interest payble events
-                    GetInterstPaybale(dbName, processParameters);
+                    GetInterestPayable(dbName, processParameters);
                 }
                 ErrorLogging("GetLifeInsurancePremiumCalenderEventData before :");
                 GetLifeInsurancePremiumCalenderEventData(dbName, processParameters);
@@ -1230,7 +1230,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 
                 // The count runs from the open date, not from PeriodFrom. Early instalments are
                 // then skipped by the PeriodFrom check below.
-                ftCommon.GetDateDiffrence(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
+                ftCommon.GetDateDifference(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
                 
                 DateTime startDate = default(DateTime);
                 
@@ -1335,7 +1335,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             {
                 DateTime startDate = default(DateTime);
                 // The step count comes from the TotalInstallments column, not from
-                // GetDateDiffrence.
+                // GetDateDifference.
                 totalInstallments = Convert.ToInt32(tableRow["TotalInstallments"]);
 
                 for (int i = 0; i <= totalInstallments; i++)
@@ -1496,7 +1496,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             {
                 totalInstallments = 0;
 
-                ftCommon.GetDateDiffrence(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
+                ftCommon.GetDateDifference(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
 
                 DateTime startDate = default(DateTime);
 
@@ -1705,7 +1705,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             {
                 totalInstallments = 0;
                 
-                ftCommon.GetDateDiffrence(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
+                ftCommon.GetDateDifference(Convert.ToString(tableRow["DepoFreq"]), Convert.ToDateTime(tableRow["OpenDate"]), toDate, ref totalInstallments);
                 
                 DateTime startDate = default(DateTime);
                 
@@ -2141,7 +2141,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         NoOfInst = 0;
 
                         // The count runs from each deposit's open date to PeriodTo.
-                        GetDateDiffrence(tablerow["Frequency"].ToString(), dtpFromDate, dtpToDate, ref NoOfInst);
+                        GetDateDifference(tablerow["Frequency"].ToString(), dtpFromDate, dtpToDate, ref NoOfInst);
 
                         DateTime startDate;
                         startDate = new DateTime();
@@ -2255,7 +2255,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     sIPCalculationInstallments = 0;
                     // As for FD interest, the count runs from the plan start to PeriodTo.
-                    GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
+                    GetDateDifference(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
                     DateTime startDate;
                     startDate = new DateTime();
                     DateTime endDate;
@@ -2510,7 +2510,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     sIPCalculationInstallments = 0;
 
-                    GetDateDiffrence(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
+                    GetDateDifference(tablerow["Frequency"].ToString(), Convert.ToDateTime(tablerow["StarDate"]), dtpToDate, ref sIPCalculationInstallments);
 
 
                     DateTime startDate;
@@ -2623,7 +2623,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// visits 15-Jan, 15-Feb and 15-Mar, then stops at 15-Apr, giving 3. Callers reset count to
         /// 0 before each call.
         /// </summary>
-        internal void GetDateDiffrence(string diffrenceType, DateTime startDate, DateTime endDate, ref int count)
+        internal void GetDateDifference(string differenceType, DateTime startDate, DateTime endDate, ref int count)
         {
             try
             {
@@ -2634,29 +2634,29 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     // The code is upper-cased, so "m" counts the same as "M". Any code not listed
                     // below, such as "A", adds nothing and leaves count at its incoming value.
-                    switch (diffrenceType.ToUpper())
+                    switch (differenceType.ToUpper())
                     {
                         // Daily stepping recurses once per day. A range of several years therefore
                         // goes thousands of calls deep.
                         case "D":
                             startDate = startDate.AddDays(1);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "W":
                             startDate = startDate.AddDays(7);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "M":
                             startDate = startDate.AddMonths(1);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Q":
                             startDate = startDate.AddMonths(3);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         // "S" and "T" step one month here, the same as "M". The loops that use
                         // this count must step by the same interval, or the count will not match
@@ -2665,17 +2665,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                         case "T":
                             startDate = startDate.AddMonths(1);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "H":
                             startDate = startDate.AddMonths(6);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                         case "Y":
                             startDate = startDate.AddYears(1);
                             count = count + 1;
-                            GetDateDiffrence(diffrenceType, startDate, endDate, ref count);
+                            GetDateDifference(differenceType, startDate, endDate, ref count);
                             break;
                     }
                 }
@@ -2743,7 +2743,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// Appends interest-payable and maturity rows from spGetInterestPayable to
         /// portFolioCashFlowEventTable.
         /// </summary>
-        internal DataTable GetInterstPaybale(string dbName, ProcessParameters processParameters)
+        internal DataTable GetInterestPayable(string dbName, ProcessParameters processParameters)
         {
             int filterBy = Convert.ToInt32(processParameters.Item("FilterBy").Value);
             int grouid = Convert.ToInt32(processParameters.Item("GrouID").Value);
@@ -2771,7 +2771,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     NoOfInst = 0;
 
                     // Frequency is trimmed, so padded codes from the database match.
-                    GetDateDiffrence(tablerow["Frequency"].ToString().Trim(), dtpFromDate, dtpToDate, ref NoOfInst);
+                    GetDateDifference(tablerow["Frequency"].ToString().Trim(), dtpFromDate, dtpToDate, ref NoOfInst);
 
 
                     DateTime startDate;
