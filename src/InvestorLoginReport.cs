@@ -948,7 +948,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
 
                     if (processParameters.Item("IsForHomePage") == null)
                     {
-                        dsTemp = GetPortfolilEventList(dbName, groupID, processParameters);
+                        dsTemp = GetPortfolioEventList(dbName, groupID, processParameters);
                         // The tables are copied because a DataTable can belong to only one
                         // DataSet. The event result is expected to hold at least two tables.
                         if (dsTemp.Tables.Count > 0)
@@ -956,7 +956,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                             dsRes.Tables.Add(dsTemp.Tables[0].Copy());
                             dsRes.Tables.Add(dsTemp.Tables[1].Copy());
                         }
-                        dsTemp = GetProjecteCashFlowEventList(dbName, groupID, processParameters);
+                        dsTemp = GetProjectedCashFlowEventList(dbName, groupID, processParameters);
                         if (dsTemp.Tables.Count > 0)
                         {
                             dsRes.Tables.Add(dsTemp.Tables[0].Copy());
@@ -1624,7 +1624,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// <summary>
         /// Investment and premium due events for the login page.
         /// </summary>
-        public DataSet GetPortfolilEventList(string dbName, int groupID, ProcessParameters processParameters)
+        public DataSet GetPortfolioEventList(string dbName, int groupID, ProcessParameters processParameters)
         {
             PortfolioEventsData objPortfolioEventsData = null;
             try
@@ -1641,7 +1641,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// <summary>
         /// Projected cash flows from PeriodFrom onward.
         /// </summary>
-        public DataSet GetProjecteCashFlowEventList(string dbName, int groupID, ProcessParameters processParameters)
+        public DataSet GetProjectedCashFlowEventList(string dbName, int groupID, ProcessParameters processParameters)
         {
             PortfolioEventsData objPortfolioEventsData = null;
             try

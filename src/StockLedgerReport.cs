@@ -479,7 +479,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// <summary>
         /// Same as GetXIRRFund, but for a whole group or member, chosen by the XIRRType passed in.
         /// </summary>
-        internal double GetXIRRGroup(bool isConsiderRecentTransactions, int groupMemberID, double marketValue, Bralerio.Shared.VMGold.MF.XIRRType isGroupMemeberXIRR, DateTime tillDate, DateTime lastwithdrawlDate)
+        internal double GetXIRRGroup(bool isConsiderRecentTransactions, int groupMemberID, double marketValue, Bralerio.Shared.VMGold.MF.XIRRType isGroupMemberXIRR, DateTime tillDate, DateTime lastwithdrawlDate)
         {
             DataTable dtXIRRTransactions = null;
             XIRR memberXIRR = null;
@@ -487,7 +487,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             try
             {
                 memberXIRR = new XIRR("", dataLibrary);
-                dtXIRRTransactions = memberXIRR.GetXIRR(isConsiderRecentTransactions, groupMemberID, marketValue, isGroupMemeberXIRR, tillDate);
+                dtXIRRTransactions = memberXIRR.GetXIRR(isConsiderRecentTransactions, groupMemberID, marketValue, isGroupMemberXIRR, tillDate);
                 xirrVal = this.CalculateXIRR(dtXIRRTransactions, marketValue, lastwithdrawlDate);
             }
             catch (System.Data.SqlClient.SqlException ex)

@@ -662,7 +662,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
                     if ((processParameters.Item("IsInvestmentAndPrem") != null && Convert.ToBoolean(processParameters.Item("IsInvestmentAndPrem").Value)) ||
                         (processParameters.Item("IsExpectedCashFlow") != null && Convert.ToBoolean(processParameters.Item("IsExpectedCashFlow").Value)))
                     {
-                        ds = GetPortfolilEventList(dbName, groupID, processParameters);
+                        ds = GetPortfolioEventList(dbName, groupID, processParameters);
                         // When the event data set has any tables, it must have at least two,
                         // because tables 0 and 1 are both copied. Copy is needed because a
                         // DataTable cannot belong to two DataSets.
@@ -675,8 +675,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
 
                     if (processParameters.Item("IsProjectedCashFlow") != null && Convert.ToBoolean(processParameters.Item("IsProjectedCashFlow").Value))
                     {
-                        ds = GetProjecteCashFlowEventList(dbName, groupID, processParameters);
-                        ErrorLogging(" Called GetProjecteCashFlowEventList Count : " + Convert.ToString(ds.Tables.Count));
+                        ds = GetProjectedCashFlowEventList(dbName, groupID, processParameters);
+                        ErrorLogging(" Called GetProjectedCashFlowEventList Count : " + Convert.ToString(ds.Tables.Count));
                         if (ds.Tables.Count > 0)
                         {
                             ErrorLogging(" Called portFolioSummaryData Count : " + Convert.ToString(completeReportdata.Tables.Count));
@@ -1855,7 +1855,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
         /// <summary>
         /// Get the maturity cashflows of other investments(Fixed Term)
         /// </summary>
-        public DataSet GetPortfolilEventList(string dbName, int groupID, ProcessParameters processParameters)
+        public DataSet GetPortfolioEventList(string dbName, int groupID, ProcessParameters processParameters)
         {
             PortfolioEventsData PortfolioEventsData = null;
             try
@@ -1870,7 +1870,7 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM.InvestorLogin
             }
         }       
 
-        public DataSet GetProjecteCashFlowEventList(string dbName, int groupID, ProcessParameters processParameters)
+        public DataSet GetProjectedCashFlowEventList(string dbName, int groupID, ProcessParameters processParameters)
         {
 
             PortfolioEventsData PortfolioEventsData = null;
