@@ -44,11 +44,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     if (System.Web.HttpContext.Current.Session["CommonFilterDataSet"] != null)
                     {
-                        DataSet commonFilterDs = (DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
-                        if (commonFilterDs != null)
+                        DataSet commonFilterDataSet = (DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
+                        if (commonFilterDataSet != null)
                         {
                             String tblName = "";
-                            foreach (DataTable dtn in commonFilterDs.Tables)
+                            foreach (DataTable dtn in commonFilterDataSet.Tables)
                             {
                                 tblName = "Temp" + dtn.TableName;
                                 commonLibSQLDAL.DropTempTable(conn, tblName);

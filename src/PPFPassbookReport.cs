@@ -49,11 +49,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                 {
                     if (System.Web.HttpContext.Current.Session["CommonFilterDataSet"] != null)
                     {
-                        System.Data.DataSet dsTemp = (System.Data.DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
-                        if (dsTemp != null)
+                        System.Data.DataSet commonFilterDataSet = (System.Data.DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
+                        if (commonFilterDataSet != null)
                         {
                             string tableName = "";
-                            foreach (DataTable dtTemp in dsTemp.Tables)
+                            foreach (DataTable dtTemp in commonFilterDataSet.Tables)
                             {
                                 tableName = "Temp" + dtTemp.TableName;
                                 commonLibSQLDAL.DropTempTable(conn, tableName);

@@ -201,11 +201,11 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                     // report runs without filters.
                     if (System.Web.HttpContext.Current.Session["CommonFilterDataSet"] != null && (DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"] != null)
                     {
-                        System.Data.DataSet Filtds = (System.Data.DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
-                        if (Filtds != null)
+                        System.Data.DataSet commonFilterDataSet = (System.Data.DataSet)System.Web.HttpContext.Current.Session["CommonFilterDataSet"];
+                        if (commonFilterDataSet != null)
                         {
                             string TableName = "";
-                            foreach (DataTable dt in Filtds.Tables)
+                            foreach (DataTable dt in commonFilterDataSet.Tables)
                             {
                                 TableName = "Temp" + dt.TableName;
                                 commonLibSQLDAL.DropTempTable(conn, TableName);
