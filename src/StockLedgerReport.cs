@@ -58,8 +58,8 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
             double memMarketValue = 0;
             double memSoldAmt = 0;
             double memBroughtAmt = 0;
-            double groupWiseSoldAmount = 0;
-            double groupWiseBroughtAmount = 0;
+            double memValueHeld = 0;
+            double grpValueHeld = 0;
             double grpSoldAmt = 0;
             double grpBroughtAmt = 0;
             double strtMemXirrVal = 0;
@@ -117,17 +117,17 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 strtGrpXirrVal = Convert.ToDouble(dr["GroupXirr"]);
                                 // Current market value of the group, used as the value held in the
                                 // absolute-return formula.
-                                groupWiseBroughtAmount = grpMarketValue;
+                                grpValueHeld = grpMarketValue;
                                 grpSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
                                 grpBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "GrouID=" + Convert.ToInt32(dr["GrouID"]).ToString()));
-                                dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
+                                dr["GrpAbsRet"] = GetAbsoluteReturns(grpValueHeld, grpSoldAmt, grpBroughtAmt);
                             }
                             else
                             {
                                 // Later rows of the same group reuse the XIRR and absolute
                                 // return from that group's first row.
                                 dr["GroupXirr"] = strtGrpXirrVal;
-                                dr["GrpAbsRet"] = GetAbsoluteReturns(groupWiseBroughtAmount, grpSoldAmt, grpBroughtAmt);
+                                dr["GrpAbsRet"] = GetAbsoluteReturns(grpValueHeld, grpSoldAmt, grpBroughtAmt);
                             }
                             if (memberID != Convert.ToInt32(dr["MembID"]))
                             {
@@ -136,19 +136,18 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
                                 dr["MembXirr"] = GetXIRRGroup(true, Convert.ToInt32(dr["MembID"]), memMarketValue, Bralerio.Shared.VMGold.MF.XIRRType.IsMemberWise, tillDate, lastwithdrawlDate);
                                 strtMemXirrVal = Convert.ToDouble(dr["MembXirr"]);
 
-                                // Despite the name, this is the member's summed market value, used
-                                // as the value held.
-                                groupWiseSoldAmount = memMarketValue;
+                                // The member's summed market value, used as the value held.
+                                memValueHeld = memMarketValue;
                                 memSoldAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(SoldAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 memBroughtAmt = Convert.ToDouble(dataSet.Tables["StocksLedgerTable"].Compute("SUM(BoughtAmount)", "MembID=" + Convert.ToInt32(dr["MembID"]).ToString()));
                                 // For example, value 1200, sold 300, bought 1000 gives ((1200 +
                                 // 300) - 1000) / 1000 * 100 = 50.
-                                dr["MembAbsRet"] = GetAbsoluteReturns(groupWiseSoldAmount, memSoldAmt, memBroughtAmt);
+                                dr["MembAbsRet"] = GetAbsoluteReturns(memValueHeld, memSoldAmt, memBroughtAmt);
                             }
                             else
                             {
                                 dr["MembXirr"] = strtMemXirrVal;
-                                dr["MembAbsRet"] = GetAbsoluteReturns(groupWiseSoldAmount, memSoldAmt, memBroughtAmt);
+                                dr["MembAbsRet"] = GetAbsoluteReturns(memValueHeld, memSoldAmt, memBroughtAmt);
                             }
                         }
                     }
@@ -504,12 +503,12 @@ namespace Bralerio.AppServices.DataAccess.SQLServerDAL.VMGold.WM
         /// Percentage return: (value held + sold - bought) / bought * 100. With doubles, bought = 0
         /// gives Infinity or NaN, not an exception.
         /// </summary>
-        internal double GetAbsoluteReturns(double QtyBhav, double Soldamnt, double Brouamnt)
+        internal double GetAbsoluteReturns(double valueHeld, double soldAmount, double boughtAmount)
         {
             double absoluteRetVal = 0;
             try
             {
-                absoluteRetVal = ((QtyBhav + Soldamnt) - Brouamnt) / Brouamnt * 100;
+                absoluteRetVal = ((valueHeld + soldAmount) - boughtAmount) / boughtAmount * 100;
 
             }
             catch
